@@ -1,0 +1,59 @@
+using System.Runtime.Serialization;
+using SQLite;
+
+namespace WinPOS.Models
+{
+    /// <summary>
+    /// Same column set as ASCU. No primary key is declared, so repeated AUTONUMBER values are
+    /// accepted.
+    /// </summary>
+    [DataContract]
+    public class AYPAR
+    {
+        #region members
+
+        [MaxLength(20), DataMember(Name = "AUTONUMBER")]
+        public int AUTONUMBER { get; set; }
+
+        [MaxLength(20), DataMember(Name = "CUSSALESMAN")]
+        public string CUSSALESMAN { get; set; }
+
+        /// <summary>
+        /// Only CUSCODE is indexed here, unlike ASCU, so lookups by ITECODE get no index.
+        /// </summary>
+        [Indexed(Name = "AYPAR_1", Order = 0, Unique = false),MaxLength(40), DataMember(Name = "CUSCODE")]
+        public string CUSCODE { get; set; }
+
+        [MaxLength(20), DataMember(Name = "ITECODE")]
+        public string ITECODE { get; set; }
+
+        [MaxLength(18), DataMember(Name = "QUANTITYA")]
+        public decimal QUANTITYA { get; set; }
+
+        [MaxLength(18), DataMember(Name = "QUANTITYB")]
+        public decimal QUANTITYB { get; set; }
+
+        [MaxLength(18), DataMember(Name = "DISCPCNT")]
+        public decimal DISCPCNT { get; set; }
+
+        [MaxLength(18), DataMember(Name = "DISCPCNT2")]
+        public decimal DISCPCNT2 { get; set; }
+
+        [MaxLength(255), DataMember(Name = "LINEREMARK")]
+        public string LINEREMARK { get; set; }
+
+        /// <summary>
+        /// SQLite does not enforce varchar(0), so the full value is stored.
+        /// </summary>
+        [MaxLength(0), DataMember(Name = "DateChange")]
+        public string DateChange { get; set; }
+
+        [MaxLength(20), DataMember(Name = "UnixTime")]
+        public string UnixTime { get; set; }
+
+        [MaxLength(6), DataMember(Name = "IsActive")]
+        public string IsActive { get; set; }
+        #endregion
+
+    }
+}

@@ -1,0 +1,27 @@
+using WinPOS.Globals;
+using WinPOS.Helpers;
+using WinPOS.Models;
+using System;
+using System.Linq;
+using Windows.ApplicationModel.DataTransfer;
+using Windows.System;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Media;
+
+namespace WinPOS.Views
+{
+    public sealed partial class CustomerItems : Page
+    {
+        /// <summary>
+        /// Keeps x only when every space-separated word of the query occurs in its code
+        /// description.
+        /// </summary>
+        private bool pf(ASTP x)
+        {
+            // Query is uppercased but not the description, so matching is case-sensitive against
+            // it.
+            return Query_Text.ToUpper().Split(' ').All(x.IteCodeDescription.Contains);
+        }
+    }
+}
