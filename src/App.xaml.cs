@@ -157,7 +157,7 @@ namespace WinPOS
             deferral.Complete();
         }
 
-        private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+        private void OnUnhandledException(object sender, Windows.UI.Xaml.UnhandledExceptionEventArgs e)
         {
             // Marking every unhandled exception as handled keeps the app running, including the
             // one thrown by OnNavigationFailed.

@@ -18,6 +18,7 @@ namespace WinPOS
     using WinPOS.DataAccessLayer;
     using WinPOS.Models;
     using SQLite;
+    using SQLiteConnectionString = WinPOS.DataAccessLayer.SQLiteConnectionString;
 
     public sealed partial class MainPage
     {

@@ -1,7 +1,5 @@
 using System.IO;
 
-using Windows.Storage;
-using Windows.Storage.Search;
 using SQLite;
 
 

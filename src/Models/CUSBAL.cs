@@ -1,9 +1,7 @@
-using Windows.Storage;
 using SQLite;
 using System.Runtime.Serialization;
 
 using System.Runtime.Serialization.Json;
-using Windows.System;
 
 namespace WinPOS.Models
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Windows.UI.Xaml;
 using WinPOS.DataAccessLayer;
 using WinPOS.Models;
 using SQLite;

@@ -13,7 +13,6 @@ using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
 using WinPOS.Models;
 using Windows.UI.Text;
-using WinPOS.Resources;
 using WinPOS.DataAccessLayer;
 using WinPOS.ViewModels;
 using Windows.UI;

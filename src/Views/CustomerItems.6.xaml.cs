@@ -1,5 +1,3 @@
-using WinPOS.Globals;
-using WinPOS.Helpers;
 using WinPOS.Models;
 using System;
 using System.Linq;

@@ -29,7 +29,6 @@ using Windows.System.Profile;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.ApplicationModel.Activation;
 using Windows.UI.Xaml.Navigation;
-using WinPOS.App_Start;
 
 namespace WinPOS.Views
 {

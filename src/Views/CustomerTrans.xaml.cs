@@ -18,7 +18,6 @@ using Windows.UI.ViewManagement;
 using Windows.Storage;
 using Windows.Storage.Streams;
 using Windows.System;
-using WinPOS.Common;
 using WinPOS.DataAccessLayer;
 using WinPOS.ViewModels;
 using WinPOS.Models;

@@ -22,7 +22,6 @@ using Windows.UI.Xaml.Navigation;
 using Windows.Graphics.Display;
 using WinPOS.ViewModels;
 using WinPOS.Models;
-using WinPOS.ViewControllers;
 using Windows.UI;
 using Windows.Devices.Geolocation;
 using WinPOS.DataAccessLayer;

@@ -16,7 +16,6 @@ using Windows.Storage.Streams;
 using Windows.Data.Json;
 using System.Text.RegularExpressions;
 
-using WinPOS.Helpers;
 using WinPOS.Models;
 using WinPOS.DataAccessLayer;
 using Windows.UI.Xaml.Media.Imaging;

@@ -17,7 +17,6 @@ using Windows.Networking.Connectivity;
 using Windows.Storage;
 using Windows.Storage.Streams;
 using WinPOS.Models;
-using WinPOS.Models.Common;
 using WinPOS.ViewModels;
 using Windows.Networking.Sockets;
 

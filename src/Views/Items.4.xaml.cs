@@ -13,7 +13,6 @@ using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Navigation;
 using WinPOS.Models;
-using WinPOS.Services;
 
 namespace WinPOS.Views
 {

@@ -15,7 +15,6 @@ using Windows.UI.Xaml.Navigation;
 using System.Xml.Serialization;
 using WinPOS.ViewModels;
 using WinPOS.Models;
-using System.Windows;
 using Windows.UI;
 using Windows.UI.Popups;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using WinPOS.Models;
-using WinPOS.Settings;
 using WinPOS.DataAccessLayer;
-using WinPOS.Common;
 using Windows.ApplicationModel;
 using Windows.ApplicationModel.Core;
 using Windows.ApplicationModel.Resources;
@@ -18,7 +16,6 @@ using Windows.UI.Xaml.Documents;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
-using WinPOS.Strings;
 using Windows.UI.ViewManagement;
 using System.Linq.Expressions;
 using Windows.Devices.Enumeration;

@@ -16,7 +16,6 @@ using Windows.Storage;
 using System.Net.Http;
 using Windows.Data.Json;
 using SQLite;
-using SQLiteNetExtensions.Extensions;
 
 namespace WinPOS.Views
 {
