@@ -253,6 +253,8 @@ namespace WinPOS
 
             if (into == true)
             {
+                App.itemsListAll.Clear();
+                App.setupItems = false;
                 Frame.Navigate(typeof(Views.Customers));
                 return;
             }

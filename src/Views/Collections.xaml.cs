@@ -788,7 +788,7 @@ namespace WinPOS.Views
                             {
                                 checknumber = litems[i].TliCheckNumber.Trim();
                             }
-                            ekddate = litems[i].TliExpDate.Trim();
+                            ekddate = litems[i].TliEkdDate.Trim();
                             expdate = litems[i].TliExpDate.Trim();
                             if (litems[i].TliCity == null)
                             {

@@ -435,6 +435,10 @@ namespace WinPOS.Views
                         // Reload Customers
                         if (syncflag)
                         {
+                            // The cached items came from the replaced tables
+                            App.itemsListAll.Clear();
+                            App.setupItems = false;
+
                             // Load the requested Customers
                             customersList = customersVM.GetCustomers();
                             CusListView.ItemsSource = customersList;

@@ -12,9 +12,14 @@ namespace WinPOS.Tests
     /// </summary>
     public static class TestDb
     {
+        public static SQLiteConnection Open()
+        {
+            return new SQLiteConnection(SQLiteConnectionString.DBPath);
+        }
+
         public static SQLiteConnection Reset()
         {
-            var c = new SQLiteConnection(SQLiteConnectionString.DBPath);
+            var c = Open();
             foreach (var table in c.Query<SqliteMaster>("Select name From sqlite_master Where type = 'table'").ToList())
             {
                 c.Execute("Drop Table \"" + table.name + "\"");
