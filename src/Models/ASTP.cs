@@ -104,6 +104,13 @@ namespace WinPOS.Models
         public string StpCodeBarcode { get; set; }
 
         /// <summary>
+        /// Κωδικός αναζήτησης είδους
+        /// </summary>
+        [DataMember(Name = "CocTrId")]
+        [SQLite.MaxLength(40)]
+        public string CocTrId { get; set; }
+
+        /// <summary>
         /// Ημερομηνία ενημέρωσης
         /// </summary>
         [DataMember(Name = "DateChange")]

@@ -30,7 +30,7 @@ namespace WinPOS.Views
         /// and a pair of discounts whose sum exceeds 100%. Each rejection shows a modal warning
         /// before the box is reset.
         /// </summary>
-        private async void Items_TextChanged(object sender, string fieldName)
+        private async void textbox_Validation(object sender, string fieldName)
         {
             // While holding is set, no field is checked at all. Only the trailing discB branch
             // still runs.

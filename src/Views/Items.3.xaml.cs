@@ -345,7 +345,7 @@ namespace WinPOS.Views
                 // A null query is ignored. An empty query matches every category because
                 // IndexOf("") returns 0, for example "" against "Drinks" gives 0. Matching ignores
                 // case and uses the current culture.
-                CategItemsListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
+                CategItemsPopupListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
             }
         }
 
@@ -355,7 +355,7 @@ namespace WinPOS.Views
             {
                 // Submitting applies the same filter as typing, so Enter gives the same result as
                 // the live search.
-                CategItemsListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
+                CategItemsPopupListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
             }
         }
 

@@ -36,6 +36,47 @@ namespace WinPOS.Views
 
         ObjectPool<WPSettingsVM> wpsOP = new ObjectPool<WPSettingsVM>(() => { return new WPSettingsVM(); });
 
+        private CustomersVM customersVM;
+        private OrdersVM ordersVM;
+        private ItemsVM itemsVM;
+        private OrderItemsVM orderitemsVM;
+        private CategItemsVM categitemsVM;
+        private ParametersVM parametersVM;
+        private QtyDiscountsVM qtydiscountsVM;
+        private SortingModel sortingVM;
+        private WPSettingsVM wpsettingsVM;
+        private DispatcherTimer InputTimer;
+
+        List<ASTP> itemsList;
+        List<ASTP> itemsListAll;
+        List<ASTP> itemsListCtg;
+        List<ACIT> categitemsList;
+        List<ACIT> categitemspopupList;
+        List<ATLI> neworderitemsList;
+        List<SortingModel> sortingItems;
+        ScrollViewer scrollViewer;
+        private ATHR MyOrder;
+        private ACUS CustInformation;
+        private ASTP ItemInfo;
+        private APAR ParamInfo;
+        private APEK QtyDiscountInfo;
+        private WPSET WPSettingInfo;
+        private Grid grid;
+        private object cit;
+
+        private int TimerTick;
+        private int search_time_delay;
+        private int prevLen;
+        private string Query_Text = string.Empty;
+        private bool cartflag = false;
+        private bool source_upd;
+        private bool validating;
+        private bool holding;
+        private bool text_calc;
+        private object sender_obj;
+        private string field_name;
+        private Point initialPosition;
+
         public Items()
         {
             this.InitializeComponent();

@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
+using Windows.UI.Xaml.Controls;
 using WebServiceStandIn;
+using WinPOS.DataAccessLayer;
 
 namespace WinPOS.Tests
 {
@@ -33,6 +36,21 @@ namespace WinPOS.Tests
         /// The web-service address as getete.php hands it to the app: no scheme, ending in '/'.
         /// </summary>
         public string Url => "127.0.0.1:" + Port + "/webs/orders/";
+
+        /// <summary>
+        /// A fresh database, synchronised from the stand-in's data as the rep's first log-in does.
+        /// </summary>
+        public static async Task SyncedDb()
+        {
+            TestDb.Reset().Dispose();
+            using (var ws = new WebServiceFixture())
+            {
+                if (!await new Synchronization().Synchronize(ws.Url, "rep1", "1234", new TextBlock()))
+                {
+                    throw new InvalidOperationException("sync failed");
+                }
+            }
+        }
 
         public void Stop()
         {
