@@ -97,6 +97,20 @@ namespace WinPOS.Models
         public decimal StpSyntAB { get; set; }
 
         /// <summary>
+        /// Προσφορά: ποσότητα Α που πληρώνεται
+        /// </summary>
+        [DataMember(Name = "StpPolAPlirPosotita")]
+        [SQLite.MaxLength(18)]
+        public decimal StpPolAPlirPosotita { get; set; }
+
+        /// <summary>
+        /// Προσφορά: ποσότητα Α που δίνεται δωρεάν
+        /// </summary>
+        [DataMember(Name = "StpPolAFreePosotita")]
+        [SQLite.MaxLength(18)]
+        public decimal StpPolAFreePosotita { get; set; }
+
+        /// <summary>
         /// Barcode είδους
         /// </summary>
         [DataMember(Name = "StpCodeBarcode")]

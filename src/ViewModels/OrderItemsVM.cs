@@ -83,6 +83,22 @@ namespace WinPOS.ViewModels
             this.UpdateOrderTotals(orderitem.ThrAutonumber);
         }
 
+        /// <summary>
+        /// Copies the line's figures to its item in the catalogue (ASTP), so the item list shows
+        /// the same values as the order line.
+        /// </summary>
+        public void UpdateOrderItemGrid(ATLI orderitem)
+        {
+            using (SQLiteConnection db = new SQLiteConnection(SQLiteConnectionString.DBPath))
+            {
+                db.Execute("Update ASTP Set UnitPrice = ?, UnitsA = ?, UnitsB = ?, TotalPrice = ?, DiscountA = ?, DiscountB = ?, FinalPrice = ?, " +
+                           "LineRemark = ?, QtyFreeA = ?, QtyFreeB = ? Where StpIteCode = ?",
+                           orderitem.TliPrice, orderitem.TliPosotitaA, orderitem.TliPosotitaB, orderitem.TliAjia, orderitem.TliEkptosiPerCent,
+                           orderitem.TliEkptosi2, orderitem.TliKAjia, orderitem.TliLineRemark, orderitem.TliPosotitaFreeA, orderitem.TliPosotitaFreeB,
+                           orderitem.TliIteCode);
+            }
+        }
+
         public void DeleteOrderItem(ATLI orderitem)
         {
             using (SQLiteConnection db = new SQLiteConnection(SQLiteConnectionString.DBPath))

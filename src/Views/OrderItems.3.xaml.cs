@@ -4,6 +4,7 @@ using Windows.UI.Popups;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using WinPOS.Models;
+using WinPOS.DataAccessLayer;
 namespace WinPOS.Views
 {
     public sealed partial class OrderItems : Page

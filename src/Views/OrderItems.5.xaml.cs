@@ -40,7 +40,7 @@ namespace WinPOS.Views
         }
 
         // copy the selected item (row)
-        private async void scCopy_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)
+        private async void OrderItemCopy_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)
         {
             if (this.OrdItemsSortPopup.IsOpen) this.OrdItemsSortPopup.IsOpen = false;
             if (this.EkDtPopup.IsOpen) this.EkDtPopup.IsOpen = false;
@@ -178,6 +178,28 @@ namespace WinPOS.Views
             }
         }
 
+        // Triangular sale: not implemented yet, like the other line actions above
+        private void TrigSale_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)
+        {
+            scChange_Click(sender, e);
+        }
+
+        /// <summary>
+        /// The change string is "stored value^change allowed", as the lines build it ("0^True"); a
+        /// stored value other than 0 is applied in place of the given one.
+        /// </summary>
+        private decimal InformPriceAndDiscountAttributes(decimal value, string changeStr)
+        {
+            decimal stored = Convert.ToDecimal(changeStr.Split('^')[0]);
+            return stored != 0 ? stored : value;
+        }
+
+        // A decimal always holds a number, so a division result is never NaN
+        private bool isNaN(decimal value)
+        {
+            return false;
+        }
+
         /// <summary>
         /// Reprices an order line when one of its quantity, discount or price boxes changes. The
         /// box Tag holds the field prefix followed by the line's TliAutoNumber, and all four boxes
@@ -208,7 +230,7 @@ namespace WinPOS.Views
                 // First throws when no line has this number, so the tag must always match a row in
                 // orderitemsList.
                 ATLI orderitem = orderitemsList.First(p => p.TliAutoNumber == tliAutoNumber);
-                ASTP info = itemsList.First(p => p.StpIteCode == orderitem.TliIteCode);
+                ASTP info = App.itemsListAll.First(p => p.StpIteCode == orderitem.TliIteCode);
 
                 // Update the unitsA
                 if (fieldName.Contains("oiunitsA") && (posA.Text != String.Empty && posA.Text != null))
@@ -273,7 +295,7 @@ namespace WinPOS.Views
                         decimal TliPosotitaFreeA = orderitem.TliPosotitaFreeA;
                         decimal TliPosotitaFreeB = orderitem.TliPosotitaFreeB;
                         // Update the specified order item
-                        await orderitemsVM.UpdateOrderItem(orderitem);
+                        orderitemsVM.UpdateOrderItem(orderitem.TliAutoNumber, orderitem);
                         orderitemsVM.UpdateOrderItemGrid(orderitem);
 
                         // Force listview to refresh
@@ -310,7 +332,7 @@ namespace WinPOS.Views
                         orderitem.TliKAjia = (orderitem.TliAjia - (orderitem.TliEkptosiPerCent * orderitem.TliAjia / 100));
 
                         // Update the specified order item
-                        await orderitemsVM.UpdateOrderItem(orderitem);
+                        orderitemsVM.UpdateOrderItem(orderitem.TliAutoNumber, orderitem);
                         orderitemsVM.UpdateOrderItemGrid(orderitem);
 
                         // Force listview to refresh
@@ -342,7 +364,7 @@ namespace WinPOS.Views
                             else
                             {
                                 // Update the specified order item
-                                await orderitemsVM.UpdateOrderItem(orderitem);
+                                orderitemsVM.UpdateOrderItem(orderitem.TliAutoNumber, orderitem);
 
                                 // Force listview to refresh
                                 this.OrdItemsListView.ItemsSource = null;
@@ -361,9 +383,9 @@ namespace WinPOS.Views
                     else
                     {
                         //Anagnwrizw oti exei allxei to kostos
-                        if (Convert.ToDecimal(oiprice.Text) != orderitem.TliPrice)
+                        if (Convert.ToDecimal(price.Text) != orderitem.TliPrice)
                         {
-                            newPrice = Convert.ToDecimal(oiprice.Text);
+                            newPrice = Convert.ToDecimal(price.Text);
                             orderitem.TliPrice = this.InformPriceAndDiscountAttributes(newPrice, orderitem.PriceChangeStr);
                             orderitem.TliAjia = (orderitem.TliPrice * orderitem.TliPosotitaA);
                             // A price that would produce a negative net value is not saved, and
@@ -372,12 +394,12 @@ namespace WinPOS.Views
                             if (newValue < 0)
                             {
                                 // reset price
-                                oiprice.Text = orderitem.TliPrice.ToString("##0.00");
+                                price.Text = orderitem.TliPrice.ToString("##0.00");
                             }
                             else
                             {
                                 // Update the specified order item
-                                await orderitemsVM.UpdateOrderItem(orderitem);
+                                orderitemsVM.UpdateOrderItem(orderitem.TliAutoNumber, orderitem);
 
                                 // Force listview to refresh
                                 this.OrdItemsListView.ItemsSource = null;

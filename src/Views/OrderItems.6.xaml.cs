@@ -46,7 +46,7 @@ namespace WinPOS.Views
                     int tliAutoNumber = 0;
                     if (tbx.Tag != null)
                     {
-                        // Tag carries the line's AtliID as text. Convert.ToInt32 throws if the tag
+                        // Tag carries the line's TliAutoNumber as text. Convert.ToInt32 throws if the tag
                         // is not an integer string.
                         tliAutoNumber = Convert.ToInt32(tbx.Tag.ToString());
                     }
@@ -62,10 +62,10 @@ namespace WinPOS.Views
                             // message.
                             if (tbn.Text != null && tbn.Text != "")
                             {
-                                // First throws when no line has this AtliID, so the null check
+                                // First throws when no line has this TliAutoNumber, so the null check
                                 // below cannot catch a missing line. Only FirstOrDefault would
                                 // return null here.
-                                ATLI atli = orderitemsList.First(e => e.AtliID == tliAutoNumber);
+                                ATLI atli = orderitemsList.First(e => e.TliAutoNumber == tliAutoNumber);
 
                                 if (atli != null)
                                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
@@ -12,6 +13,7 @@ using WinPOS.ViewModels;
 using WinPOS.Models;
 using Windows.UI.Popups;
 using Windows.UI.Xaml.Input;
+using Windows.UI.Xaml.Media.Animation;
 using Windows.Devices.Enumeration;
 
 // The Blank Page item template is documented at http://go.microsoft.com/fwlink/?LinkId=234238
@@ -19,6 +21,122 @@ namespace WinPOS.Views
 {
     public sealed partial class OrderItems : Page
     {
+        ObjectPool<CustomersVM> cusOP = new ObjectPool<CustomersVM>(() => { return new CustomersVM(); });
+        ObjectPool<OrdersVM> ordOP = new ObjectPool<OrdersVM>(() => { return new OrdersVM(); });
+        ObjectPool<ItemsVM> iteOP = new ObjectPool<ItemsVM>(() => { return new ItemsVM(); });
+        ObjectPool<OrderItemsVM> ordiOP = new ObjectPool<OrderItemsVM>(() => { return new OrderItemsVM(); });
+        ObjectPool<ParastatikaVM> paraOP = new ObjectPool<ParastatikaVM>(() => { return new ParastatikaVM(); });
+        ObjectPool<TropPliromisVM> tropOP = new ObjectPool<TropPliromisVM>(() => { return new TropPliromisVM(); });
+        ObjectPool<ParametersVM> parOP = new ObjectPool<ParametersVM>(() => { return new ParametersVM(); });
+        ObjectPool<QtyDiscountsVM> qtydisOP = new ObjectPool<QtyDiscountsVM>(() => { return new QtyDiscountsVM(); });
+        ObjectPool<SortingModel> sortOP = new ObjectPool<SortingModel>(() => { return new SortingModel(); });
+        ObjectPool<WPSettingsVM> wpsOP = new ObjectPool<WPSettingsVM>(() => { return new WPSettingsVM(); });
+
+        private CustomersVM customersVM;
+        private OrdersVM ordersVM;
+        private ItemsVM itemsVM;
+        private OrderItemsVM orderitemsVM;
+        private ParastatikaVM parastatikaVM;
+        private TropPliromisVM troppliromisVM;
+        private ParametersVM parametersVM;
+        private QtyDiscountsVM qtydiscountsVM;
+        private SortingModel sortingVM;
+        private WPSettingsVM wpsettingsVM;
+
+        List<ATLI> orderitemsList = null;
+        List<SortingModel> sortingOrderItems = null;
+
+        ScrollViewer scrollViewer;
+        private ATHR MyOrder;
+        private ACUS CustomerInfo;
+        private ASTP ItemInfo;
+        private APAR ParamInfo;
+        private APEK QtyDiscountInfo;
+
+        private Windows.Foundation.Point initialPosition;
+        private Grid grid;
+        private bool cartflag = false;
+        private bool holding = false;
+        private string cusCode;
+
+        public OrderItems()
+        {
+            this.InitializeComponent();
+        }
+
+        private void OnManipulationStarted(object sender, ManipulationStartedRoutedEventArgs e)
+        {
+            initialPosition = e.Position;
+        }
+
+        private void OnManipulationCompleted(object sender, ManipulationCompletedRoutedEventArgs e)
+        {
+        }
+
+        void timer_Tick(object sender, object e)
+        {
+            curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
+        }
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            cartflag = false;
+
+            // Each view model is taken from its pool here and put back in OnNavigatedFrom.
+            customersVM = cusOP.GetObject();
+            ordersVM = ordOP.GetObject();
+            itemsVM = iteOP.GetObject();
+            orderitemsVM = ordiOP.GetObject();
+            parastatikaVM = paraOP.GetObject();
+            troppliromisVM = tropOP.GetObject();
+            parametersVM = parOP.GetObject();
+            qtydiscountsVM = qtydisOP.GetObject();
+            sortingVM = sortOP.GetObject();
+            wpsettingsVM = wpsOP.GetObject();
+
+            var bounds = Window.Current.CoreWindow.Bounds;
+            RefreshView(bounds.Width);
+            Window.Current.SizeChanged += Current_SizeChanged;
+
+            // Timer Start
+            App.timer.Tick += timer_Tick;
+            App.timer.Interval = TimeSpan.FromSeconds(1);
+            App.timer.Start();
+
+            // Order Editting Event Code
+            textBox_ekdt.AddHandler(TappedEvent, new TappedEventHandler(textBox_ekdt_Tapped), true);
+            textBox_prs.AddHandler(TappedEvent, new TappedEventHandler(textBox_prs_Tapped), true);
+            textBox_tpl.AddHandler(TappedEvent, new TappedEventHandler(textBox_tpl_Tapped), true);
+
+            ParamInfo = parametersVM.GetParameters();
+            sortingOrderItems = sortingVM.getSorting("ordi");
+
+            // The navigation parameter is the order's ThrAutonumber as a string.
+            MyOrder = ordersVM.GetOrder(Convert.ToInt32(e.Parameter as string));
+
+            RefreshOrderItemsView();
+
+            Storyboard Story = new Storyboard();
+            DoubleAnimation opacAniml = new DoubleAnimation();
+            opacAniml.From = -1000;
+            opacAniml.To = 0;
+            opacAniml.Duration = TimeSpan.FromSeconds(0.2);
+            Storyboard.SetTarget(opacAniml as Timeline, translate);
+            Storyboard.SetTargetProperty(opacAniml as Timeline, "X");
+            Story.Children.Add(opacAniml as Timeline);
+            Story.Begin();
+        }
+
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            scrollViewer = OrdItemsListView.GetFirstDescendantOfType<ScrollViewer>();
+            if ((scrollViewer != null) && (App.scrollOffset > 0))
+            {
+                scrollViewer.ChangeView(null, App.scrollOffset, null, true);
+                scrollViewer.UpdateLayout();
+            }
+        }
+
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             // All teardown runs only when cartflag is false. When it is true the handlers, timer,

@@ -1,0 +1,16 @@
+using System.Text.RegularExpressions;
+
+namespace WinPOS.DataAccessLayer
+{
+    public static class TextBoxValidation
+    {
+        /// <summary>
+        /// Digits with at most one decimal comma, for example "12", "12,5" or ""; the rule the item
+        /// lines apply to their numeric boxes.
+        /// </summary>
+        public static bool ValidateNumeric(string text)
+        {
+            return Regex.IsMatch(text, @"^[0-9]*(\,)?[0-9]*$");
+        }
+    }
+}
