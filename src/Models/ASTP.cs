@@ -125,6 +125,13 @@ namespace WinPOS.Models
         public string CocTrId { get; set; }
 
         /// <summary>
+        /// Εναλλακτικές ονομασίες είδους για την αναζήτηση
+        /// </summary>
+        [DataMember(Name = "AuxilliaryNames")]
+        [SQLite.MaxLength(255)]
+        public string AuxilliaryNames { get; set; }
+
+        /// <summary>
         /// Ημερομηνία ενημέρωσης
         /// </summary>
         [DataMember(Name = "DateChange")]

@@ -418,7 +418,7 @@ namespace WinPOS.Views
                 // Case-insensitive substring match on the category name using the current culture.
                 // It always filters the full categitemsList, so deleting characters widens the
                 // result again.
-                CategItemsListView.ItemsSource = categitemsList.Where(c => c.CIT_CATEGNAME.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
+                CategItemsListView.ItemsSource = categitemsList.Where(c => c.CitDescription.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
             }
         }
 
@@ -426,7 +426,7 @@ namespace WinPOS.Views
         {
             if (args.QueryText != null)
             {
-                CategItemsListView.ItemsSource = categitemsList.Where(c => c.CIT_CATEGNAME.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
+                CategItemsListView.ItemsSource = categitemsList.Where(c => c.CitDescription.IndexOf(args.QueryText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToList();
             }
         }
         private void ShowAllCats_Click(object sender, RoutedEventArgs e)

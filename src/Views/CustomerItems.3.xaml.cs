@@ -389,9 +389,8 @@ namespace WinPOS.Views
                 // query matches every category.
                 if (args.QueryText != null)
                 {
-                    // The popup's category list is filtered, but the result goes to
-                    // CategItemsListView, the side panel list, not to CategItemsPopupListView.
-                    CategItemsListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.ToUpper().StartsWith(args.QueryText.ToUpper())).ToList();
+                    // The popup's category list is filtered into the popup's own list.
+                    CategItemsPopupListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.ToUpper().StartsWith(args.QueryText.ToUpper())).ToList();
                 }
         }
         private void CitPopupSearchBox_QuerySubmitted(SearchBox sender, SearchBoxQuerySubmittedEventArgs args)
@@ -401,7 +400,7 @@ namespace WinPOS.Views
                 {
                     // Applies the same prefix filter as the query-changed handler, so submitting
                     // gives the same result as typing.
-                    CategItemsListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.ToUpper().StartsWith(args.QueryText.ToUpper())).ToList();
+                    CategItemsPopupListView.ItemsSource = categitemspopupList.Where(c => c.CitDescription.ToUpper().StartsWith(args.QueryText.ToUpper())).ToList();
                 }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Http;
@@ -67,6 +68,39 @@ namespace WinPOS.Views
             new Func<WPSettingsVM>(() => { return new WPSettingsVM(); })
         );
 
+        private CustomersVM customersVM;
+        private OrdersVM ordersVM;
+        private ItemsVM itemsVM;
+        private OrderItemsVM orderitemsVM;
+        private CategItemsVM categitemsVM;
+        private SortingModel sortingVM;
+        private WPSettingsVM wpsettingsVM;
+        private DispatcherTimer InputTimer;
+
+        List<ASTP> itemsList;
+        List<ASTP> itemsListAll;
+        List<ASTP> itemsListCtg;
+        List<ACIT> categitemsList;
+        List<ACIT> categitemspopupList;
+        List<ATLI> neworderitemsList;
+        List<SortingModel> sortingItems;
+        ScrollViewer scrollViewer;
+        private ATHR MyOrder;
+        private ACUS CustInformation;
+        private WPSET WPSettingInfo;
+        private Grid grid;
+        private object cit;
+
+        private int TimerTick;
+        private int search_time_delay;
+        private int prevLen;
+        private int icnt = 0;
+        private string Query_Text = string.Empty;
+        private bool cartflag = false;
+        private bool source_upd;
+        private bool holding;
+        private Point initialPosition;
+
         public CustomerItems()
         {
             this.InitializeComponent();
@@ -120,6 +154,35 @@ namespace WinPOS.Views
             TimerTick = TimerTick + 50;
         }
 
+
+        /// <summary>
+        /// The edit distance between two texts: the fewest inserted, deleted or changed characters
+        /// that turn one into the other, for example 1 for "καφες" and "καφος".
+        /// </summary>
+        private static int ComputeLevenshteinDistance(string s, string t)
+        {
+            s = s ?? "";
+            t = t ?? "";
+            int[] previous = new int[t.Length + 1];
+            int[] current = new int[t.Length + 1];
+            for (int j = 0; j <= t.Length; j++)
+            {
+                previous[j] = j;
+            }
+            for (int i = 1; i <= s.Length; i++)
+            {
+                current[0] = i;
+                for (int j = 1; j <= t.Length; j++)
+                {
+                    int cost = s[i - 1] == t[j - 1] ? 0 : 1;
+                    current[j] = Math.Min(Math.Min(current[j - 1] + 1, previous[j] + 1), previous[j - 1] + cost);
+                }
+                int[] swap = previous;
+                previous = current;
+                current = swap;
+            }
+            return previous[t.Length];
+        }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
