@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using WinPOS.DataAccessLayer;
 using WinPOS.Models;
 using WinPOS.ViewModels;
@@ -22,6 +23,23 @@ namespace WinPOS.Tests
 
             new WPSettingsVM().UpdateWPSettingItem1("9", "2");
             Assert.Equal(new[] { "001", "002" }, new CustomersVM().GetCustomers().Select(x => x.CusCode));
+        }
+
+        [Fact]
+        public async Task CustomersByCategoryAndRouteAndOneCard()
+        {
+            await WebServiceFixture.SyncedDb();
+            var customersVM = new CustomersVM();
+
+            Assert.Equal(new[] { "02", "01" }, new CategCustomersVM().GetCategCustomers().Select(x => x.CcuCode));
+            Assert.Equal(new[] { "C004", "C001", "C003" }, customersVM.GetCategoryCustomers("01").Select(x => x.CusCode));
+            Assert.Equal(new[] { "D01", "D02" }, new DromCustomersVM().GetDromCustomers().Select(x => x.DroCode).OrderBy(x => x));
+            Assert.Equal(new[] { "C004", "C003" }, customersVM.GetDromologioCustomers("D02").Select(x => x.CusCode));
+
+            ACUS card = customersVM.GetCustomer("C002");
+            Assert.Equal("Καφετέρια", card.CusProfesion);
+            Assert.Equal(320.00m, card.CusYpoloipo);
+            Assert.Null(customersVM.GetCustomer("C999"));
         }
 
         [Fact]
