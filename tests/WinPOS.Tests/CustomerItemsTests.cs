@@ -51,7 +51,10 @@ namespace WinPOS.Tests
             List<ATLI> stored = orderitemsVM.GetOrderItemsByOrd(order.ThrAutonumber);
             Assert.Equal(new[] { "I100", "I200" }, stored.Select(x => x.TliIteCode).OrderBy(x => x));
             Assert.Equal(10m, stored.Single(x => x.TliIteCode == "I100").TliPosotitaA);
-            Assert.Equal("True", TestDb.Open().ExecuteScalar<string>("Select Selected From ASTP Where StpIteCode = ?", "I100"));
+            using (var c = TestDb.Open())
+            {
+                Assert.Equal("True", c.ExecuteScalar<string>("Select Selected From ASTP Where StpIteCode = ?", "I100"));
+            }
         }
     }
 }

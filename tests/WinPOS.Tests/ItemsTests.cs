@@ -46,7 +46,13 @@ namespace WinPOS.Tests
             await WebServiceFixture.SyncedDb();
             var wpsettingsVM = new WPSettingsVM();
             // As OrderItems loads the catalogue before opening Items.
-            string Query() => string.Join(",", TestDb.Open().Query<ASTP>("Select * From ASTP Where IsActive = 1" + wpsettingsVM.GetSortString("10")).Select(x => x.StpIteCode));
+            string Query()
+            {
+                using (var c = TestDb.Open())
+                {
+                    return string.Join(",", c.Query<ASTP>("Select * From ASTP Where IsActive = 1" + wpsettingsVM.GetSortString("10")).Select(x => x.StpIteCode));
+                }
+            }
 
             Assert.Equal("I201,I200,I100,I101,I300,I301", Query());
 
@@ -61,7 +67,10 @@ namespace WinPOS.Tests
             await WebServiceFixture.SyncedDb();
             Assert.Equal(new[] { "C1", "C3", "C2" }, new CategItemsVM().GetCategItems().Select(x => x.CitCode));
 
-            TestDb.Open().Execute("Update ASTP Set IsActive = '0' Where StpIteCat = ?", "C3");
+            using (var c = TestDb.Open())
+            {
+                c.Execute("Update ASTP Set IsActive = '0' Where StpIteCat = ?", "C3");
+            }
             Assert.Equal(new[] { "C1", "C2" }, new CategItemsVM().GetCategItems().Select(x => x.CitCode));
         }
 

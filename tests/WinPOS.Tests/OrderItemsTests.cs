@@ -64,7 +64,11 @@ namespace WinPOS.Tests
         {
             await WebServiceFixture.SyncedDb();
             // The catalogue as OrderItems loads it, then the page's buy-N-get-M rule.
-            ASTP info = TestDb.Open().Query<ASTP>("Select * From ASTP Where IsActive = 1" + new WPSettingsVM().GetSortString("10")).First(x => x.StpIteCode == "I300");
+            ASTP info;
+            using (var c = TestDb.Open())
+            {
+                info = c.Query<ASTP>("Select * From ASTP Where IsActive = 1" + new WPSettingsVM().GetSortString("10")).First(x => x.StpIteCode == "I300");
+            }
             decimal Free(decimal unitsA) => info.StpPolAPlirPosotita != 0 && unitsA >= info.StpPolAPlirPosotita
                 ? Math.Floor(unitsA / info.StpPolAPlirPosotita) * info.StpPolAFreePosotita : 0;
 

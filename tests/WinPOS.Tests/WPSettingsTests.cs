@@ -41,7 +41,10 @@ namespace WinPOS.Tests
             await WebServiceFixture.SyncedDb();
             Assert.Equal("Εμπορική Διανομών ΑΕ", new ParametersVM().GetParameters().CmpName);
 
-            TestDb.Open().Insert(new SYNCLOG { SyncDate = "2026-03-05 14:10:00", WebService = "getacus.php", SyncTable = "ACUS", SyncDescr = "Πελάτες", SyncMessage = "6 εγγραφές" });
+            using (var c = TestDb.Open())
+            {
+                c.Insert(new SYNCLOG { SyncDate = "2026-03-05 14:10:00", WebService = "getacus.php", SyncTable = "ACUS", SyncDescr = "Πελάτες", SyncMessage = "6 εγγραφές" });
+            }
             Assert.Contains(new SyncLogVM().GetSyncLog(), x => x.SyncDate == "05/03/2026 14:10:00" && x.SyncTable == "ACUS");
         }
     }
