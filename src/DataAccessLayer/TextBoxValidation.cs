@@ -5,8 +5,8 @@ namespace WinPOS.DataAccessLayer
     public static class TextBoxValidation
     {
         /// <summary>
-        /// Digits with at most one decimal comma, for example "12", "12,5" or ""; the rule the item
-        /// lines apply to their numeric boxes.
+        /// Digits with at most one decimal comma, for example "12", "12,5" or ""; the rule every
+        /// numeric box of the item and collection lines applies.
         /// </summary>
         public static bool ValidateNumeric(string text)
         {

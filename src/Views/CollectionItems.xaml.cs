@@ -1218,7 +1218,7 @@ namespace WinPOS.Views
                 }
                 // Accepts only digits with at most one comma, for example "12,5" or ",5". "1,2,3"
                 // or any letter fails and makes the field clear itself.
-                if (!Regex.IsMatch(textBox_amount.Text, @"^[0-9]*(\,)?[0-9]*$"))
+                if (!TextBoxValidation.ValidateNumeric(textBox_amount.Text))
                 {
                     textBox_amount.Background = redBrush;
                     textBox_amount.Foreground = whiteBrush;
@@ -1256,7 +1256,7 @@ namespace WinPOS.Views
                 }
                 // Digits with at most one comma; anything else clears the field after the message
                 // is shown.
-                if (!Regex.IsMatch(textBox_camount.Text, @"^[0-9]*(\,)?[0-9]*$"))
+                if (!TextBoxValidation.ValidateNumeric(textBox_camount.Text))
                 {
                     textBox_camount.Background = redBrush;
                     textBox_camount.Foreground = whiteBrush;

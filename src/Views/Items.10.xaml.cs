@@ -91,7 +91,7 @@ namespace WinPOS.Views
                                 // "12," or ",". Convert.ToDecimal parses with the current culture,
                                 // so the comma is read as a decimal separator only where that
                                 // culture uses one.
-                                if (Regex.IsMatch(valueBx.Text, @"^[0-9]*(\,)?[0-9]*$"))
+                                if (TextBoxValidation.ValidateNumeric(valueBx.Text))
                                 {
                                     if (fieldName == "discA" || fieldName == "discB")
                                     {

@@ -13,7 +13,8 @@ using Windows.UI.Xaml.Data;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
-using WinPOS.Models; 
+using WinPOS.Models;
+using WinPOS.DataAccessLayer;
 
 namespace WinPOS.Views
 {
@@ -84,7 +85,7 @@ namespace WinPOS.Views
                                     // the current culture, so a comma is read as the decimal
                                     // separator only under a culture that uses one. A lone ","
                                     // also passes this pattern.
-                                    if (Regex.IsMatch(tbn.Text, @"^[0-9]*(\,)?[0-9]*$"))
+                                    if (TextBoxValidation.ValidateNumeric(tbn.Text))
                                     {
                                         if (fieldName == "discA" || fieldName == "discB")
                                         {
