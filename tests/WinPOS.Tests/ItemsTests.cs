@@ -56,8 +56,7 @@ namespace WinPOS.Tests
 
             Assert.Equal("I201,I200,I100,I101,I300,I301", Query());
 
-            wpsettingsVM.UpdateWPSettingItem("10", new WPSET { SetValue1a = "2", SetValue1b = "Κωδικό Είδους", SetValue1c = "Φθίνουσα",
-                SetValue2a = "", SetValue2b = "", SetValue2c = "", SetValue3a = "", SetValue3b = "", SetValue3c = "" });
+            wpsettingsVM.UpdateWPSettingItem("10", TestDb.SortSetting("2", "Κωδικό Είδους", "Φθίνουσα"));
             Assert.Equal("I301,I300,I201,I200,I101,I100", Query());
         }
 

@@ -22,8 +22,7 @@ namespace WinPOS.Tests
 
             Assert.Equal(new[] { "I200", "I100", "I300" }, orderitemsVM.GetOrderItemsByOrd(order.ThrAutonumber).Select(x => x.TliIteCode));
 
-            new WPSettingsVM().UpdateWPSettingItem("13", new WPSET { SetValue1a = "3", SetValue1b = "Κωδικό Είδους", SetValue1c = "Φθίνουσα",
-                SetValue2a = "", SetValue2b = "", SetValue2c = "", SetValue3a = "", SetValue3b = "", SetValue3c = "" });
+            new WPSettingsVM().UpdateWPSettingItem("13", TestDb.SortSetting("3", "Κωδικό Είδους", "Φθίνουσα"));
             Assert.Equal(new[] { "I300", "I200", "I100" }, orderitemsVM.GetOrderItemsByOrd(order.ThrAutonumber).Select(x => x.TliIteCode));
         }
 

@@ -64,8 +64,19 @@ namespace WinPOS.Tests
 
         private static void Setting(SQLiteConnection c, int code, string a, string b, string dir)
         {
-            c.Insert(new WPSET { SetCode = code, SetDescription = "", SetValue1a = a, SetValue1b = b, SetValue1c = dir,
-                SetValue2a = "", SetValue2b = "", SetValue2c = "", SetValue3a = "", SetValue3b = "", SetValue3c = "" });
+            WPSET setting = SortSetting(a, b, dir);
+            setting.SetCode = code;
+            setting.SetDescription = "";
+            c.Insert(setting);
+        }
+
+        /// <summary>
+        /// A setting with its first slot filled, as the settings page saves a one-column sort.
+        /// </summary>
+        public static WPSET SortSetting(string a, string b, string dir)
+        {
+            return new WPSET { SetValue1a = a, SetValue1b = b, SetValue1c = dir,
+                SetValue2a = "", SetValue2b = "", SetValue2c = "", SetValue3a = "", SetValue3b = "", SetValue3c = "" };
         }
 
         private class SqliteMaster
