@@ -159,9 +159,10 @@ namespace WinPOS
 
         private void OnUnhandledException(object sender, Windows.UI.Xaml.UnhandledExceptionEventArgs e)
         {
-            // Marking every unhandled exception as handled keeps the app running, including the
-            // one thrown by OnNavigationFailed.
-            e.Handled = true;
+            // An unhandled exception, including the one thrown by OnNavigationFailed, is left
+            // unhandled, so the app ends with the system's error report instead of running on in
+            // a broken state.
+            e.Handled = false;
         }
 
         public static new App Current

@@ -273,9 +273,11 @@ namespace WinPOS
             localSettings.Values["UserId"] = userid.Text;
         }
 
+        // The password stays in this device's local settings; roaming settings would copy it to
+        // the user's other devices.
         private void password_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            var localSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
+            var localSettings = Windows.Storage.ApplicationData.Current.LocalSettings;
             localSettings.Values["Password"] = password.Password;
         }
 

@@ -149,8 +149,8 @@ namespace WinPOS.ViewModels
                         {
                             customer = customersVM.GetCustomer(xcollection.ThrCusCode);
                             // Only an active customer ("1") can have a collection copied; a
-                            // missing customer makes customer null.
-                            if (customer.IsActive == "1")
+                            // missing customer is refused like an inactive one.
+                            if (customer != null && customer.IsActive == "1")
                             {
                                 // Αντιγραφή ΕΙΣΠΡΑΞΗΣ 
                                 g = newWpCon.Insert(new ATHRX

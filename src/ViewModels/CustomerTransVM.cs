@@ -74,15 +74,15 @@ namespace WinPOS.ViewModels
                     var acuks = dbLocalSQLite.Query<ACUK>("Select Substr(TRNDATE,9,2) || '/' || Substr(TRNDATE,6,2) || '/' || Substr(TRNDATE,1,4) As STRTRNDATE, TRIM(SEIRA || '  ' || DOCNUMBER) As STRDOCNUMBER, PARAST, REASON, XREOSI, PISTOSI, TRNDATE, TRNID From ACUK Where CUSCODE = ? And DOCNUMBER > 0 Order By TRNDATE, SEIRA Desc, DOCNUMBER", customerCode);
                     foreach (var acuk in acuks)
                     {
-                        // A row with both debit and credit set uses only the credit, because the
-                        // second assignment replaces the first.
+                        // A row with both debit and credit set adds the debit and takes off the
+                        // credit.
                         if (acuk.XREOSI != 0)
                         {
                             balance = firstBal + acuk.XREOSI;
                         }
                         if (acuk.PISTOSI != 0)
                         {
-                            balance = firstBal - acuk.PISTOSI;
+                            balance = balance - acuk.PISTOSI;
                         }
 
                         dbLocalSQLite.BeginTransaction();

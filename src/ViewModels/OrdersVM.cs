@@ -186,13 +186,12 @@ namespace WinPOS.ViewModels
                 {
                     // Βρες την Παραγγελία που θέλει να αντιγράψει o χρήστης
                     ATHR curOrder = conn.Table<ATHR>().Where(c => c.ThrAutonumber == order.ThrAutonumber).FirstOrDefault();
-                    // Past this point, cus and item must be non-null, because their IsActive is
-                    // read without a check.
+                    // A missing customer is refused and a missing item skipped, like inactive ones.
                     if (curOrder != null)
                     {
                         // Βρες τον Πελάτη της Παραγγελίας που θέλει να αντιγράψει o χρήστης
                         cus = cvm.GetCustomer(curOrder.ThrCusCode);
-                        if (cus.IsActive == "1")
+                        if (cus != null && cus.IsActive == "1")
                         {
                             // Εισαγωγή Παραγγελίας
                             result = conn.Insert(new ATHR()
@@ -239,7 +238,7 @@ namespace WinPOS.ViewModels
                                 foreach (var curline in curOrderLines)
                                 {
                                     item = ivm.GetItemInfo(curline.TliIteCode);
-                                    if (item.IsActive == "1")
+                                    if (item != null && item.IsActive == "1")
                                     {
                                         // Only the first copied line asks for a new id; later
                                         // lines add 1. Example: 57 first, then 58, 59. This holds

@@ -335,10 +335,13 @@ namespace WinPOS.ViewModels
             {
                 strResult = " " + strResult.Substring(0, strResult.Length - 1);
             }
+            else
+            {
+                strResult = " " + strResult;
+            }
 
             // A non-empty result starts with a space, so it can be appended straight after a
-            // query. When all three slots are filled, no comma is removed, and the result has no
-            // leading space.
+            // query.
             return strResult;
         }
     }

@@ -858,6 +858,7 @@ namespace WinPOS.Views
             ExpDatePicker.Date = DateTime.Now;
             textBox_city.Text = "";
             textBox_amount.Text = "";
+            textBox_comment.Text = "";
         }
         private void AddCheckPopupLoaded(object sender, RoutedEventArgs e)
         {
@@ -1166,10 +1167,10 @@ namespace WinPOS.Views
                     // Saves the target id for the OK handler. It must be set before the user
                     // confirms, and it must be non-zero.
                     MyTliAutoNumber = tmpATLIX.TliAutoNumber;
-                    // A cheque line must hold an issue date in the "dd/MM/yyyy" form written on
-                    // save, or ParseExact throws. The expiry picker is not reloaded from the line,
-                    // so it keeps its previous value.
+                    // A cheque line must hold its issue and expiry dates in the "dd/MM/yyyy" form
+                    // written on save, or ParseExact throws.
                     EkdDatePicker.Date = DateTime.ParseExact(tmpATLIX.TliEkdDate, "dd/MM/yyyy", null);
+                    ExpDatePicker.Date = DateTime.ParseExact(tmpATLIX.TliExpDate, "dd/MM/yyyy", null);
                     textBox_checknumber.Text = tmpATLIX.TliCheckNumber;
                     // The stored bank code is turned back into its description so that it matches
                     // an entry added to the combo box above.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Runtime.Serialization.Json;
@@ -723,7 +724,7 @@ namespace WinPOS.Views
                 return;
             }
             Windows.Storage.ApplicationDataContainer roamingSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
-            if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !roamingSettings.Values.ContainsKey("Password"))
+            if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !ApplicationData.Current.LocalSettings.Values.ContainsKey("Password"))
             {
                 var dialog = new MessageDialog("Η Αποστολή απέτυχε. Ο Χρήστης έχει αποσυνδεθεί, πρέπει να εισάγετε πάλι Χρήστη και Κωδικό ...");
                 await dialog.ShowAsync();
@@ -758,7 +759,7 @@ namespace WinPOS.Views
                     remark = collection.ThrRemark.Trim();
                 }
                 string jathrvalues = "{\"ThrPrsCode\": \"" + collection.ThrPrsCode.Trim() + "\",\"ThrDate\": \"" + collection.ThrDate.Trim() +
-                                    "\",\"ThrRemark\": \"" + remark.Replace("&", " ").Replace("\\", "/").Replace(Environment.NewLine, " ").Replace("\"", "`") + "\",\"ThrCusCode\": \"" + collection.ThrCusCode.Trim() + "\",\"ThrItems\": [";
+                                    "\",\"ThrRemark\": \"" + remark.Replace("&", " ").Replace("\\", "/").Replace(Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ').Replace("\"", "`") + "\",\"ThrCusCode\": \"" + collection.ThrCusCode.Trim() + "\",\"ThrItems\": [";
                 List<ATLIX> litems = collectionitemsVM.GetCollectionItemsByCol(thrAutonumber);
                 if (litems.Count == 0)
                 {
@@ -822,7 +823,7 @@ namespace WinPOS.Views
                         jathrvalues = jathrvalues + collline + "\"TliType\": \"" + litems[i].TliType.Trim() + "\",\"TliCheckNumber\": \"" + checknumber +
                                       "\",\"TliEkdDate\": \"" + ekddate + "\",\"TliExpDate\": \"" + expdate + "\",\"TliCity\": \"" + vivlio +
                                       "\",\"TliBankCode\": \"" + bankcode +
-                                      "\",\"TliRemark\": \"" + litems[i].TliRemark.Trim().Replace("&", " ").Replace("\\", "/").Replace(Environment.NewLine, " ").Replace("\"", "`") + "\",\"TliAjia\": \"" + litems[i].TliAjia.ToString().Replace(",", ".") + "\"}";
+                                      "\",\"TliRemark\": \"" + (litems[i].TliRemark ?? "").Trim().Replace("&", " ").Replace("\\", "/").Replace(Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ').Replace("\"", "`") + "\",\"TliAjia\": \"" + litems[i].TliAjia.ToString().Replace(",", ".") + "\"}";
                     }
                     jathrvalues = jathrvalues + "],\"ThrSynolo\": \"" + collection.ThrSynolo.ToString().Replace(",", ".") + "\",\"ThrTime\": \"" + collection.ThrTime.Trim() + "\",\"ThrCollect\": \"\"}";
                     if (zeroline)
@@ -832,7 +833,7 @@ namespace WinPOS.Views
                         return;
                     }
                     string url = "http://" + roamingSettings.Values["Url"].ToString() + @"sendcollections.php";
-                    string postData = "login=" + roamingSettings.Values["UserId"].ToString() + "&password=" + roamingSettings.Values["Password"].ToString() + "&jathr=" + jathrvalues;
+                    string postData = "login=" + Uri.EscapeDataString(roamingSettings.Values["UserId"].ToString()) + "&password=" + Uri.EscapeDataString(ApplicationData.Current.LocalSettings.Values["Password"].ToString()) + "&jathr=" + Uri.EscapeDataString(jathrvalues);
                     string result1 = await client.HttpRequestSend(url, postData);
                     if (result1.Trim() == "[]")
                     {
@@ -1032,10 +1033,10 @@ namespace WinPOS.Views
                     // my company info section
                     sb.Append("<!-- my company info -->\r\n");
                     sb.Append("<table class=\"tableA\">\r\n");
-                    sb.Append("<tr><td class=\"colA1\">" + ParamInfo.CmpName + "</td></tr>\r\n");
-                    sb.Append("<tr><td class=\"colA2\">" + ParamInfo.CmpProffesion + "</td></tr>\r\n");
-                    sb.Append("<tr><td class=\"colA3\">" + ParamInfo.CmpAdr + "</td></tr>\r\n");
-                    sb.Append("<tr><td class=\"colA4\">"+"Α.Φ.Μ.: " + ParamInfo.CmpAfm + "</td></tr>\r\n");
+                    sb.Append("<tr><td class=\"colA1\">" + WebUtility.HtmlEncode(ParamInfo.CmpName) + "</td></tr>\r\n");
+                    sb.Append("<tr><td class=\"colA2\">" + WebUtility.HtmlEncode(ParamInfo.CmpProffesion) + "</td></tr>\r\n");
+                    sb.Append("<tr><td class=\"colA3\">" + WebUtility.HtmlEncode(ParamInfo.CmpAdr) + "</td></tr>\r\n");
+                    sb.Append("<tr><td class=\"colA4\">"+"Α.Φ.Μ.: " + WebUtility.HtmlEncode(ParamInfo.CmpAfm) + "</td></tr>\r\n");
                     if (ParamInfo.CmpTelefon != "")
                     {
                         autostr1 = "Τηλ.: " + ParamInfo.CmpTelefon;
@@ -1046,7 +1047,7 @@ namespace WinPOS.Views
                     }
                     if (autostr1 != "")
                     {
-                        sb.Append("<tr><td class=\"colA4\">" + autostr1 + "</td></tr>\r\n");
+                        sb.Append("<tr><td class=\"colA4\">" + WebUtility.HtmlEncode(autostr1) + "</td></tr>\r\n");
                     }
                     sb.Append("</table>\r\n");
                     
@@ -1065,10 +1066,10 @@ namespace WinPOS.Views
                     // my customer info section
                     sb.Append("<!-- my customer info -->\r\n");
                     sb.Append("<table class=\"tableC\">\r\n");
-                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "Κωδ. Πελάτη:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + CustomerInfo.CusCode + "</span></td></tr>\r\n");
-                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "Επωνυμία:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + CustomerInfo.CusDescription + "</span</td></tr>\r\n");
-                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "Διεύθυνση:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + CustomerInfo.CusAddress + "</span</td></tr>\r\n");
-                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "ΑΦΜ:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + CustomerInfo.CusAfm + "</span</td></tr>\r\n");
+                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "Κωδ. Πελάτη:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + WebUtility.HtmlEncode(CustomerInfo.CusCode) + "</span></td></tr>\r\n");
+                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "Επωνυμία:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + WebUtility.HtmlEncode(CustomerInfo.CusDescription) + "</span</td></tr>\r\n");
+                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "Διεύθυνση:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + WebUtility.HtmlEncode(CustomerInfo.CusAddress) + "</span</td></tr>\r\n");
+                    sb.Append("<tr><td align=\"right\"><span style=\"font-family:arial;\">" + "ΑΦΜ:" + "</span></td><td><span style=\"font-family:arial; margin-left:10px;\">" + WebUtility.HtmlEncode(CustomerInfo.CusAfm) + "</span</td></tr>\r\n");
                     sb.Append("</table>\r\n");
                     
                     sb.Append("<p></p>\r\n");
@@ -1086,7 +1087,7 @@ namespace WinPOS.Views
                             {
                                 bankdesc = bankdesc.Substring(0, 13);
                             }
-                            sb.Append("<tr><td><span style=\"font-family:arial;\">" + litems[i].TliCheckNumber + "</span></td><td width=\"130\"><span style=\"font-family:arial; margin-left:5px;\">" + bankdesc + "</span></td><td><span style=\"font-family:arial; margin-left:5px;\">" + litems[i].TliExpDate + "</span></td><td align=\"right\"><span style=\"font-family:arial margin-left:5px;\">" + litems[i].TliAjia.ToString("#00.00") + "</span></td></tr>\r\n");
+                            sb.Append("<tr><td><span style=\"font-family:arial;\">" + WebUtility.HtmlEncode(litems[i].TliCheckNumber) + "</span></td><td width=\"130\"><span style=\"font-family:arial; margin-left:5px;\">" + WebUtility.HtmlEncode(bankdesc) + "</span></td><td><span style=\"font-family:arial; margin-left:5px;\">" + litems[i].TliExpDate + "</span></td><td align=\"right\"><span style=\"font-family:arial margin-left:5px;\">" + litems[i].TliAjia.ToString("#00.00") + "</span></td></tr>\r\n");
                         }
                         else
                         {

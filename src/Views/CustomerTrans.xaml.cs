@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
@@ -401,7 +402,7 @@ namespace WinPOS.Views
                 sb.Append("<table borders=\"1\" cellspacing=\"0\" cellpadding=\"0\">\r\n");
                 sb.Append("<tbody>\r\n");
                 sb.Append("<tr>\r\n");
-                sb.Append("<td class=\"brd-3\" style=\"height:26px\" width=\"997\" colspan=\"8\"><p align=\"right\"><strong>" + ParamInfo.CmpName + "  -  " + curdate.Text + "</strong></p></td>\r\n");
+                sb.Append("<td class=\"brd-3\" style=\"height:26px\" width=\"997\" colspan=\"8\"><p align=\"right\"><strong>" + WebUtility.HtmlEncode(ParamInfo.CmpName) + "  -  " + curdate.Text + "</strong></p></td>\r\n");
                 sb.Append("</tr>\r\n");
 
                 sb.Append("<tr>\r\n");
@@ -415,8 +416,8 @@ namespace WinPOS.Views
                 sb.Append("</tr>\r\n");
 
                 sb.Append("<tr>\r\n");
-                sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"83\"><p><strong>" + this.cuscode.Text + "</strong></p></td>\r\n");
-                sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"829\" colspan=\"6\"><p><strong>" + this.cusname.Text + "</strong></p></td>\r\n");
+                sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"83\"><p><strong>" + WebUtility.HtmlEncode(this.cuscode.Text) + "</strong></p></td>\r\n");
+                sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"829\" colspan=\"6\"><p><strong>" + WebUtility.HtmlEncode(this.cusname.Text) + "</strong></p></td>\r\n");
                 sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"85\"><p align=\"right\"><strong>" + this.cusbalance.Text + "</strong></p></td>\r\n");
                 sb.Append("</tr>\r\n");
 
@@ -435,16 +436,16 @@ namespace WinPOS.Views
                 sb.Append("<td class=\"brd-1a\" style=\"height:28px\" width=\"85\"><p align=\"right\"><strong>Υπόλοιπο </strong></p></td>\r\n");
                 sb.Append("</tr>\r\n");
 
-                // The values go into the HTML unescaped, so any '<' or '&' in a reason or name is
-                // read as markup.
+                // The stored text is HTML-encoded, so a '<' or '&' in a reason or name prints as
+                // it is.
                 for (int i = 0; i < this.custransList.Count; i++)
                 {
                     sb.Append("<tr>\r\n");
 
                     sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"83\"><p>" + this.custransList[i].STRTRNDATE + "</p></td>\r\n");
-                    sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"85\"><p>" + this.custransList[i].SEIRA+" "+this.custransList[i].STRDOCNUMBER + "</p></td>\r\n");
-                    sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"57\"><p>" + this.custransList[i].PARAST + "</p></td>\r\n");
-                    sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"517\"><p>" + this.custransList[i].REASON + "</p></td>\r\n");
+                    sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"85\"><p>" + WebUtility.HtmlEncode(this.custransList[i].SEIRA+" "+this.custransList[i].STRDOCNUMBER) + "</p></td>\r\n");
+                    sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"57\"><p>" + WebUtility.HtmlEncode(this.custransList[i].PARAST) + "</p></td>\r\n");
+                    sb.Append("<td class=\"brd-1\" style=\"height:28px\" width=\"517\"><p>" + WebUtility.HtmlEncode(this.custransList[i].REASON) + "</p></td>\r\n");
 
                     // Zero amounts print as "-" so each row shows just its debit or its credit.
                     if (this.custransList[i].XREOSI == 0)

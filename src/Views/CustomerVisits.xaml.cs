@@ -440,7 +440,7 @@ namespace WinPOS.Views
 
                 // Read the Roaming Settings..
                 Windows.Storage.ApplicationDataContainer localSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
-                if (!localSettings.Values.ContainsKey("Url") || !localSettings.Values.ContainsKey("UserId") || !localSettings.Values.ContainsKey("Password"))
+                if (!localSettings.Values.ContainsKey("Url") || !localSettings.Values.ContainsKey("UserId") || !ApplicationData.Current.LocalSettings.Values.ContainsKey("Password"))
                 {
                     MessageDialog msgbox = new MessageDialog("Η Αποστολή απέτυχε. Ο Χρήστης έχει αποσυνδεθεί, πρέπει να εισάγετε πάλι Χρήστη και Κωδικό ...");
                     await msgbox.ShowAsync();
@@ -482,7 +482,7 @@ namespace WinPOS.Views
                 string jathrData = "{\"VisStartDate\": \"" + SendVisit.StartDate.Trim() + "\"," +
                                      "\"VisEndDate\": \"" + SendVisit.EndDate.Trim() + "\"," +
                                      "\"VisCusCode\": \"" + SendVisit.CusCode.Trim() + "\"," +
-                                     "\"VisComments\": \"" + SendVisit.Comments.Replace("&", " ").Replace(@"\", "/").Replace(Environment.NewLine, " ").Replace(@"""", "`") + "\"," +
+                                     "\"VisComments\": \"" + SendVisit.Comments.Replace("&", " ").Replace(@"\", "/").Replace(Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ').Replace(@"""", "`") + "\"," +
                                      "\"VisLongitude\": \"" + Convert.ToString(SendVisit.Longitude).Replace(",", ".") + "\"," +
                                      "\"VisLatitude\": \"" + Convert.ToString(SendVisit.Latitude).Replace(",", ".") + "\"," +
                                      "\"VisAccuracy\": \"" + Convert.ToString(SendVisit.Accuracy).Trim() + "\"," +
@@ -490,9 +490,9 @@ namespace WinPOS.Views
                                      "\"VisVisit\": \"\"}";
 
                 string url = "http://" + localSettings.Values["Url"].ToString() + "sendvisits.php";
-                string postData = "login=" + localSettings.Values["UserId"].ToString() +
-                                  "&password=" + localSettings.Values["Password"].ToString() +
-                                  "&jathr=" + jathrData;
+                string postData = "login=" + Uri.EscapeDataString(localSettings.Values["UserId"].ToString()) +
+                                  "&password=" + Uri.EscapeDataString(ApplicationData.Current.LocalSettings.Values["Password"].ToString()) +
+                                  "&jathr=" + Uri.EscapeDataString(jathrData);
 
                 res = await wc.HttpRequestSend(url, postData);
                 string jsonString = res;

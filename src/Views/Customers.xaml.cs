@@ -351,14 +351,14 @@ namespace WinPOS.Views
             {
                 // Get remote database settings
                 ApplicationDataContainer roamingSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
-                // All three roaming keys must exist before their values are read below; otherwise
-                // the indexers would throw.
-                if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !roamingSettings.Values.ContainsKey("Password"))
+                // All three keys (the password is in local settings) must exist before their values
+                // are read below; otherwise the indexers would throw.
+                if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !ApplicationData.Current.LocalSettings.Values.ContainsKey("Password"))
                 {
                     MessageDialog mge = new MessageDialog("Πρέπει να επιστρέψτε στην οθόνη εισαγωγής και να εισάγετε πάλι Χρήστη και Κωδικό ...");
                     await mge.ShowAsync();
                 }
-                else if (roamingSettings.Values["Url"].ToString() == "/*...*/" || roamingSettings.Values["Url"].ToString() == "" || roamingSettings.Values["Url"].ToString() == "")
+                else if (roamingSettings.Values["Url"].ToString() == "/*...*/" || roamingSettings.Values["Url"].ToString() == "" || roamingSettings.Values["UserId"].ToString() == "" || ApplicationData.Current.LocalSettings.Values["Password"].ToString() == "")
                 {
                     MessageDialog mge = new MessageDialog("Πρέπει να επιστρέψτε στην οθόνη εισαγωγής και να εισάγετε πάλι Χρήστη και Κωδικό ...");
                     await mge.ShowAsync();
@@ -409,7 +409,7 @@ namespace WinPOS.Views
                         // Synchronize
                         this.SYNC = this.syncOP.GetObject();
                         // pringmsg1 is passed so Synchronize can report its progress on screen.
-                        syncflag = await this.SYNC.Synchronize(roamingSettings.Values["Url"].ToString(), roamingSettings.Values["UserId"].ToString(), roamingSettings.Values["Password"].ToString(), pringmsg1);
+                        syncflag = await this.SYNC.Synchronize(roamingSettings.Values["Url"].ToString(), roamingSettings.Values["UserId"].ToString(), ApplicationData.Current.LocalSettings.Values["Password"].ToString(), pringmsg1);
                         // The SYNC field now holds an instance already returned to the pool, and
                         // it is returned again when the page is left.
                         this.syncOP.PutObject(this.SYNC);

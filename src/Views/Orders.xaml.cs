@@ -772,7 +772,7 @@ namespace WinPOS.Views
             }
 
             var roamingSettings = ApplicationData.Current.RoamingSettings;
-            if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !roamingSettings.Values.ContainsKey("Password"))
+            if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !ApplicationData.Current.LocalSettings.Values.ContainsKey("Password"))
             {
                 var errDialog = new MessageDialog("Η Αποστολή απέτυχε. Ο Χρήστης έχει αποσυνδεθεί, πρέπει να εισάγετε πάλι Χρήστη και Κωδικό ...");
                 await errDialog.ShowAsync();
@@ -812,7 +812,7 @@ namespace WinPOS.Views
             if (thisord.ThrCusTrigCode != null) { thisord_placeid = (thisord.ThrCusTrigCode).Trim(); }
             if (thisord.ThrRemark != null) { thisord_warnings = (thisord.ThrRemark).Trim(); }
             string header;
-            header = "{\"ThrDeliveryDate\": \"" + (thisord.ThrDeliveryDate).Trim() + "\",\"ThrEkptosi\": \"" + ((thisord.ThrEkptosi).ToString()).Replace(",", ".") + "\",\"ThrPrsCode\": \"" + (thisord.ThrPrsCode).Trim() + "\",\"ThrCusTrigCode\": \"" + thisord_placeid + "\",\"ThrDate\": \"" + (thisord.ThrDate).Trim() + "\",\"ThrRemark\": \"" + (((thisord_warnings.Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ")).Replace("\"", "`") + "\",\"ThrKAjia\": \"" + ((thisord.ThrKAjia).ToString()).Replace(",", ".") + "\",\"ThrCusCode\": \"" + (thisord.ThrCusCode).Trim() + "\",\"ThrTpl\": \"" + (thisord.ThrTPl).Trim() + "\",\"ThrItems\": [";
+            header = "{\"ThrDeliveryDate\": \"" + (thisord.ThrDeliveryDate).Trim() + "\",\"ThrEkptosi\": \"" + ((thisord.ThrEkptosi).ToString()).Replace(",", ".") + "\",\"ThrPrsCode\": \"" + (thisord.ThrPrsCode).Trim() + "\",\"ThrCusTrigCode\": \"" + thisord_placeid + "\",\"ThrDate\": \"" + (thisord.ThrDate).Trim() + "\",\"ThrRemark\": \"" + (((thisord_warnings.Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ')).Replace("\"", "`") + "\",\"ThrKAjia\": \"" + ((thisord.ThrKAjia).ToString()).Replace(",", ".") + "\",\"ThrCusCode\": \"" + (thisord.ThrCusCode).Trim() + "\",\"ThrTpl\": \"" + (thisord.ThrTPl).Trim() + "\",\"ThrItems\": [";
             string item_str;
             int items_no;
             string items_noActive;
@@ -840,7 +840,7 @@ namespace WinPOS.Views
                 }
                 if (thisord_lines[i].TliPosotitaA <= 0 && thisord_lines[i].TliPosotitaB <= 0) { thisord_zeroItems = true; }
                 if (i == 0) { item_str = "{"; } else { item_str = ",{"; }
-                header = header + item_str + "\"TliEkptosi\": \"" + ((thisord_lines[i].TliEkptosi).ToString()).Replace(",", ".") + "\",\"TliEkptosiPerCent\": \"" + ((thisord_lines[i].TliEkptosiPerCent).ToString()).Replace(",", ".") + "\",\"TliKAjia\": \"" + ((thisord_lines[i].TliKAjia).ToString()).Replace(",", ".") + "\",\"TliPosotitaB\": \"" + ((thisord_lines[i].TliPosotitaB).ToString()).Replace(",", ".") + "\",\"TliEkptosiPerCent2\": \"" + ((thisord_lines[i].TliEkptosi2).ToString()).Replace(",", ".") + "\",\"TliIteCode\": \"" + (thisord_lines[i].TliIteCode).Trim() + "\",\"TliPosotitaA\": \"" + ((thisord_lines[i].TliPosotitaA).ToString()).Replace(",", ".") + "\",\"TliAjia\": \"" + ((thisord_lines[i].TliAjia).ToString()).Replace(",", ".") + "\",\"TliPrice\": \"" + ((thisord_lines[i].TliPrice).ToString()).Replace(",", ".") + "\",\"DiscPoso\": \"" + ((thisord_lines[i].TliPosotitaFreeA).ToString()).Replace(",", ".") + "\",\"DiscPoso2\": \"" + ((thisord_lines[i].TliPosotitaFreeB).ToString()).Replace(",", ".") + "\",\"LineRemark\": \"" + ((((((thisord_lines[i].TliLineRemark ?? "").Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ")).Replace("\"", "`"))) + "\"}";
+                header = header + item_str + "\"TliEkptosi\": \"" + ((thisord_lines[i].TliEkptosi).ToString()).Replace(",", ".") + "\",\"TliEkptosiPerCent\": \"" + ((thisord_lines[i].TliEkptosiPerCent).ToString()).Replace(",", ".") + "\",\"TliKAjia\": \"" + ((thisord_lines[i].TliKAjia).ToString()).Replace(",", ".") + "\",\"TliPosotitaB\": \"" + ((thisord_lines[i].TliPosotitaB).ToString()).Replace(",", ".") + "\",\"TliEkptosiPerCent2\": \"" + ((thisord_lines[i].TliEkptosi2).ToString()).Replace(",", ".") + "\",\"TliIteCode\": \"" + (thisord_lines[i].TliIteCode).Trim() + "\",\"TliPosotitaA\": \"" + ((thisord_lines[i].TliPosotitaA).ToString()).Replace(",", ".") + "\",\"TliAjia\": \"" + ((thisord_lines[i].TliAjia).ToString()).Replace(",", ".") + "\",\"TliPrice\": \"" + ((thisord_lines[i].TliPrice).ToString()).Replace(",", ".") + "\",\"DiscPoso\": \"" + ((thisord_lines[i].TliPosotitaFreeA).ToString()).Replace(",", ".") + "\",\"DiscPoso2\": \"" + ((thisord_lines[i].TliPosotitaFreeB).ToString()).Replace(",", ".") + "\",\"LineRemark\": \"" + ((((((thisord_lines[i].TliLineRemark ?? "").Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ')).Replace("\"", "`"))) + "\"}";
             }
             string footer;
             footer = "],\"ThrSynolo\": \"" + ((thisord.ThrSynolo).ToString()).Replace(",", ".") + "\",\"ThrTime\": \"" + (thisord.ThrTime).Trim() + "\",\"ThrParag\": \"\"}";
@@ -865,9 +865,9 @@ namespace WinPOS.Views
             orderCreateURI = "http://" + roamingSettings.Values["Url"].ToString() + "sendorders.php";
 
             string orderCreatePostData;
-            orderCreatePostData = "login=" + roamingSettings.Values["UserId"].ToString() +
-                                  "&password=" + roamingSettings.Values["Password"].ToString() +
-                                  "&jathr=" + OrderString;
+            orderCreatePostData = "login=" + Uri.EscapeDataString(roamingSettings.Values["UserId"].ToString()) +
+                                  "&password=" + Uri.EscapeDataString(ApplicationData.Current.LocalSettings.Values["Password"].ToString()) +
+                                  "&jathr=" + Uri.EscapeDataString(OrderString);
 
             var ResultData = await jsonClient.HttpRequestSend(orderCreateURI, orderCreatePostData);
 

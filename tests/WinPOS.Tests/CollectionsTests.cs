@@ -62,6 +62,7 @@ namespace WinPOS.Tests
             ATHRX copy = collectionsVM.GetCollections().Single(x => x.ThrAutonumber != collection.ThrAutonumber);
             Assert.Equal(200m, copy.ThrSynolo);
             Assert.Equal(2, collectionitemsVM.GetCollectionItemsByCol(copy.ThrAutonumber).Count);
+            Assert.StartsWith("Ο Πελάτης C999", collectionsVM.CopyCollection(NewCollection("C999", 1m, 1m)));
 
             Assert.Equal("ok", collectionsVM.DeleteCollection(collection));
             Assert.Null(collectionsVM.GetCollection(collection.ThrAutonumber));

@@ -44,6 +44,16 @@ namespace WinPOS.Tests
             ATHR empty = ItemsTests.NewOrder("C001");
             Assert.NotEqual("ok", ordersVM.CopyOrder(empty));
             Assert.Equal(3, ordersVM.GetOrders().Count);
+
+            // A customer that is not on file is refused, an item that is not is skipped.
+            Assert.StartsWith("Ο Πελάτης C999", ordersVM.CopyOrder(ItemsTests.NewOrder("C999")));
+            ATHR withGone = ItemsTests.NewOrder("C001");
+            ItemsTests.AddLine(withGone, "I100", 1, 1.20m, 0);
+            using (var c = TestDb.Open())
+            {
+                c.Execute("Update ATLI Set TliIteCode = 'I999' Where ThrAutonumber = ?", withGone.ThrAutonumber);
+            }
+            Assert.NotEqual("ok", ordersVM.CopyOrder(withGone));
         }
 
         [Fact]

@@ -39,13 +39,19 @@ namespace WinPOS.Tests
         {
             await WebServiceFixture.SyncedDb();
             var customertransVM = new CustomerTransVM();
+            using (var c = TestDb.Open())
+            {
+                // A movement with both a debit and a credit.
+                c.Insert(new ACUK { AUTONUMBER = 4, TRNID = 103, CUSCODE = "C001", TRNDATE = "2026-11-25", PARAST = "ΔΑ", SEIRA = "Α", DOCNUMBER = 102,
+                    REASON = "Πώληση με προκαταβολή", XREOSI = 100, PISTOSI = 40, IsActive = "1" });
+            }
             // As CustomerTrans: the balances are worked out, then the statement is read.
             customertransVM.UpdateCustomerTrans("C001~1");
             var lines = customertransVM.GetCustomerTrans("C001");
 
             Assert.Equal(1000m, customertransVM.GetCustomerTransferBalance("C001").XREOSI);
-            Assert.Equal(new[] { "03/11/2026", "20/11/2026" }, lines.Select(x => x.STRTRNDATE));
-            Assert.Equal(new[] { 1450.40m, 1250.40m }, lines.Select(x => x.YPOLOIPO));
+            Assert.Equal(new[] { "03/11/2026", "20/11/2026", "25/11/2026" }, lines.Select(x => x.STRTRNDATE));
+            Assert.Equal(new[] { 1450.40m, 1250.40m, 1310.40m }, lines.Select(x => x.YPOLOIPO));
 
             // The document key as CustomerTrans builds it from the row: date, series, number.
             var docLines = new CustomerTransItemsVM().GetCustomerTransItems("C001", "2026-11-03" + "Α" + "101");

@@ -23,6 +23,11 @@ namespace WinPOS.Tests
             Assert.Equal("2", stored.SetValue2a);
             Assert.Equal(" Order By CusAfm Desc, CusCode", wpsettingsVM.GetSortString("9"));
 
+            // All three slots filled: the clause still starts with a space.
+            stored.SetValue3a = "1";
+            wpsettingsVM.UpdateWPSettingItem("9", stored);
+            Assert.StartsWith(" Order By CusAfm Desc, CusCode, ", wpsettingsVM.GetSortString("9"));
+
             Assert.DoesNotContain(wpsettingsVM.GetWPSettings("1"), x => x.SetCode == 1);
         }
 
