@@ -5,12 +5,12 @@ namespace WinPOS.DataAccessLayer
     public static class TextBoxValidation
     {
         /// <summary>
-        /// Digits with at most one decimal comma, for example "12", "12,5" or ""; the rule every
-        /// numeric box of the item and collection lines applies.
+        /// Digits with at most one decimal comma, for example "12", "12,5", ",5" or "", but not a
+        /// lone comma; the rule every numeric box of the item and collection lines applies.
         /// </summary>
         public static bool ValidateNumeric(string text)
         {
-            return Regex.IsMatch(text, @"^[0-9]*(\,)?[0-9]*$");
+            return Regex.IsMatch(text, @"^([0-9]+(\,)?[0-9]*|\,[0-9]+)?$");
         }
     }
 }

@@ -38,7 +38,7 @@ namespace WinPOS.ViewModels
                                         "((ASCU.QUANTITYA * ASTP.UnitPrice)-((ASCU.QUANTITYA * ASTP.UnitPrice)*(ASCU.DISCPCNT/100)))-(((ASCU.QUANTITYA * ASTP.UnitPrice)-((ASCU.QUANTITYA * ASTP.UnitPrice)*(ASCU.DISCPCNT/100)))*(ASCU.DISCPCNT2/100)) FinalPrice, ASTP.TliAutoNumber, "+
                                         "ASCU.LINEREMARK LineRemark, ASTP.QtyFreeA, ASTP.QtyFreeB, ASTP.StpMonadaFreeA, ASTP.StpMonadaFreeB, ASTP.PriceChange, "+
                                         "ASTP.DiscountChange, ASTP.Discount2Change, ASTP.Zero, ASTP.MinusKey, ASTP.PlusKey, ASTP.UnitAVisibility, ASTP.UnitBVisibility, "+
-                                        "ASTP.HistoryVisibility, IfNull(Selected,'False') From ASCU, ASTP Where ASCU.CUSCODE = ? And ASCU.ITECODE = ASTP.StpIteCode And ASTP.IsActive = '1'", cusCode);
+                                        "ASTP.HistoryVisibility, IfNull(Selected,'False') Selected From ASCU, ASTP Where ASCU.CUSCODE = ? And ASCU.ITECODE = ASTP.StpIteCode And ASTP.IsActive = '1'", cusCode);
             }
             return Items;
         }//End GetItemsByCus

@@ -43,7 +43,7 @@ namespace WinPOS.ViewModels
                 qtydiscount = conn.Query<APEK>
                     ("Select Price, Discount, Discount2 " +
                     "From APEK " +
-                    "Where CusCode = ? And IteCode = ? And " + Convert.ToDecimal(qty.Replace(",", ".")) + " Between VFrom And Vto", _cusCode, _iteCode).FirstOrDefault();
+                    "Where CusCode = ? And IteCode = ? And ? Between VFrom And Vto", _cusCode, _iteCode, Convert.ToDecimal(qty.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)).FirstOrDefault();
 
 
             }

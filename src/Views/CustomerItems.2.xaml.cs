@@ -74,9 +74,9 @@ namespace WinPOS.Views
                 itmSearch.QueryText = "";
             }
 
-            // Reset so the next query counts as shorter and restores the full or category list
-            // before filtering.
+            // The cleared search shows the whole category or full list again.
             prevLen = 0;
+            itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
             // Reapplies the remembered sort order. Any value other than 1 to 6 leaves the current
             // order as it is.
             if (App.sortItems == "1")
@@ -123,6 +123,7 @@ namespace WinPOS.Views
             }
 
             prevLen = 0;
+            itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
             if (App.sortItems == "1")
             {
                 itemsList = itemsList.OrderBy(c => c.StpIteDescription).ToList();

@@ -147,6 +147,8 @@ namespace WinPOS.Views
                 // shown list stays sorted. The cast assumes that every clicked item in the
                 // category popup is an ACIT.
                 itemsList = itemsList.Where(c => c.StpIteCat == ((ACIT)citpopup).CitCode).ToList();
+                // Searches start again from this category list.
+                itemsListCtg = itemsList;
                 ItemsListView.ItemsSource = itemsList;
             }
         }
@@ -240,6 +242,8 @@ namespace WinPOS.Views
                 // The cast assumes that the popup's SelectedItem is an ACIT. A null selection
                 // returns early above, so it never reaches here.
                 itemsList = itemsList.Where(c => c.StpIteCat == ((ACIT)citpopup).CitCode).ToList();
+                // Searches start again from this category list.
+                itemsListCtg = itemsList;
                 ItemsListView.ItemsSource = itemsList;
             }
         }

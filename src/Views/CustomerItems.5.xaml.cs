@@ -220,6 +220,7 @@ namespace WinPOS.Views
                 CategItemsPopupListView.ItemsSource = null;
                 itemsList = null;
                 itemsListAll = null;
+                itemsListCtg = null;
                 categitemsList = null;
                 categitemspopupList = null;
                 neworderitemsList = null;
@@ -287,6 +288,7 @@ namespace WinPOS.Views
                 CategItemsPopupListView.ItemsSource = null;
                 itemsList = null;
                 itemsListAll = null;
+                itemsListCtg = null;
                 categitemsList = null;
                 categitemspopupList = null;
                 neworderitemsList = null;

@@ -17,9 +17,8 @@ namespace WinPOS.Views
         /// </summary>
         private bool pf(ASTP x)
         {
-            // Query is uppercased but not the description, so matching is case-sensitive against
-            // it.
-            return Query_Text.ToUpper().Split(' ').All(x.IteCodeDescription.Contains);
+            // Query and description are both uppercased, so case does not matter.
+            return Query_Text.ToUpper().Split(' ').All(x.IteCodeDescription.ToUpper().Contains);
         }
     }
 }

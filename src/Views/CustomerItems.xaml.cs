@@ -131,19 +131,18 @@ namespace WinPOS.Views
             {
                 InputTimer.Stop();
                 TimerTick = 0;
-                // Sort codes "1" to "3" sort ascending by description, code or HistoryVisibility,
-                // and "4" to "6" sort descending by the same keys. Any other value leaves the
-                // order as it is.
+                // Each filter pass starts again from the category or full list. Sort codes "1"
+                // to "3" sort ascending by description, code or HistoryVisibility, and "4" to "6"
+                // sort descending by the same keys. Any other value leaves the order as it is.
+                itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
                 if (App.sortItems == "1") { itemsList = itemsList.OrderBy(c => c.StpIteDescription).ToList(); }
                 if (App.sortItems == "2") { itemsList = itemsList.OrderBy(c => c.StpIteCode).ToList(); }
                 if (App.sortItems == "3") { itemsList = itemsList.OrderBy(c => c.HistoryVisibility).ToList(); }
                 if (App.sortItems == "4") { itemsList = itemsList.OrderByDescending(c => c.StpIteDescription).ToList(); }
                 if (App.sortItems == "5") { itemsList = itemsList.OrderByDescending(c => c.StpIteCode).ToList(); }
                 if (App.sortItems == "6") { itemsList = itemsList.OrderByDescending(c => c.HistoryVisibility).ToList(); }
-                // Filtering narrows the current itemsList rather than itemsListAll, so each pause
-                // while typing filters the previous result. This holds only while the query grows;
-                // QueryChanged restores the full or category list when the text shrinks or
-                // empties.
+                // Filtering runs on the whole category or full list, so a changed query finds
+                // items that an earlier query left out.
                 itemsList = itemsList.Where(p => ((Query_Text == "" || Query_Text == null) || 
                             ((p.AuxilliaryNames != "" && ComputeLevenshteinDistance(p.AuxilliaryNames, Query_Text) <= 4) ||
                             p.StpIteDescription.IndexOf(Query_Text, StringComparison.OrdinalIgnoreCase) >= 0 || p.StpIteCode.Contains(Query_Text)))).ToList();
@@ -448,6 +447,7 @@ namespace WinPOS.Views
                 CategItemsPopupListView.ItemsSource = null;
                 itemsList = null;
                 itemsListAll = null;
+                itemsListCtg = null;
                 categitemsList = null;
                 categitemspopupList = null;
                 neworderitemsList = null;

@@ -87,10 +87,10 @@ namespace WinPOS.Views
                                     valueBx.SelectionStart = valueBx.Text.Length;
                                 }
 
-                                // This accepts digits with at most one comma, such as "12,5",
-                                // "12," or ",". Convert.ToDecimal parses with the current culture,
-                                // so the comma is read as a decimal separator only where that
-                                // culture uses one.
+                                // This accepts digits with at most one comma, such as "12,5" or
+                                // "12,", but not a lone ",". Convert.ToDecimal parses with the
+                                // current culture, so the comma is read as a decimal separator
+                                // only where that culture uses one.
                                 if (TextBoxValidation.ValidateNumeric(valueBx.Text))
                                 {
                                     if (fieldName == "discA" || fieldName == "discB")
@@ -159,12 +159,11 @@ namespace WinPOS.Views
                                                     discb = Convert.ToDecimal(discBvalueBx.Text);
                                                 }
                                                 // A discount A of 100 leaves no room for a second
-                                                // discount. A discount B of 100 is therefore cleared
-                                                // in its box, but the local discb keeps the value it
-                                                // had.
+                                                // discount. A discount B of 100 is therefore cleared.
                                                 if (Convert.ToDecimal(valueBx.Text) == 100 && discb == 100)
                                                 {
                                                     discBvalueBx.Text = "";
+                                                    discb = 0;
                                                 }
 
                                                 // The two discounts are added, not compounded. For

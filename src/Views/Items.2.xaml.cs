@@ -39,8 +39,10 @@ namespace WinPOS.Views
             {
                 temp.QueryText = "";
             }
-            // prevLen is reset together with the query text, so it matches the now-empty search.
+            // prevLen is reset together with the query text, so it matches the now-empty search,
+            // and the whole category or full list is shown again.
             prevLen = 0;
+            itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
             if (App.sortItems == "1")
             {
                 itemsList = itemsList.OrderBy(c => c.StpIteDescription).ToList();
@@ -78,6 +80,7 @@ namespace WinPOS.Views
                 temp.QueryText = "";
             }
             prevLen = 0;
+            itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
             if (App.sortItems == "1")
             {
                 itemsList = itemsList.OrderBy(c => c.StpIteDescription).ToList();

@@ -79,6 +79,8 @@ namespace WinPOS.Views
                 // category list stays in the configured order. A category with no items gives an
                 // empty list.
                 itemsList = itemsList.Where(c => c.StpIteCat == citpopup.CitCode).ToList();
+                // Searches start again from this category list.
+                itemsListCtg = itemsList;
                 ItemsListView.ItemsSource = itemsList;
             }
         }
@@ -162,6 +164,8 @@ namespace WinPOS.Views
                 }
                 // The cast to ACIT assumes every entry in the popup list is an ACIT.
                 itemsList = itemsList.Where(c => c.StpIteCat == ((ACIT)citpopup).CitCode).ToList();
+                // Searches start again from this category list.
+                itemsListCtg = itemsList;
                 ItemsListView.ItemsSource = itemsList;
             }
         }

@@ -178,7 +178,7 @@ namespace WinPOS.Views
 
                                 // A zero first discount means the tier carries only its second
                                 // discount, which is then placed in the first discount field and
-                                // discB keeps its old value.
+                                // discB is cleared.
                                 if (QtyDiscountInfo.Discount != 0)
                                 {
                                     discA.Text = QtyDiscountInfo.Discount.ToString();
@@ -187,15 +187,17 @@ namespace WinPOS.Views
                                 else
                                 {
                                     discA.Text = QtyDiscountInfo.Discount2.ToString();
+                                    discB.Text = "0";
                                 }
                             }
                             else
                             {
+                                unitprice.Text = itemsVM.ResetUnitPrice(stpIteCode, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
                                 discA.Text = itemsVM.ResetDiscountA(stpIteCode, CustInformation.CusCode).ToString();
                                 discB.Text = itemsVM.ResetDiscountB(stpIteCode, CustInformation.CusCode).ToString();
                             }
                         }
-                        else if (unitsA.Text == "0")
+                        else if (Convert.ToDecimal(unitsA.Text) == 0)
                         {
                             unitprice.Text = itemsVM.ResetUnitPrice(stpIteCode, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
                             discA.Text = itemsVM.ResetDiscountA(stpIteCode, CustInformation.CusCode).ToString();

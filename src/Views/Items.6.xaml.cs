@@ -163,13 +163,15 @@ namespace WinPOS.Views
                         }
                         else {
                             txt13.Text = QtyDiscountInfo.Discount2.ToString();
+                            txt14.Text = "0";
                         }
                     }
                     else 
                     {
-                        // With no matching quantity discount, both discounts are reset from the
-                        // customer and item, so a discount from an earlier threshold does not stay
-                        // on the row.
+                        // With no matching quantity discount, the price and both discounts are
+                        // reset from the customer and item, so a price or discount from an earlier
+                        // threshold does not stay on the row.
+                        txt4.Text = itemsVM.ResetUnitPrice(stpIteCode, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
                         txt13.Text = (itemsVM.ResetDiscountA(stpIteCode, CustInformation.CusCode)).ToString();
                         txt14.Text = (itemsVM.ResetDiscountB(stpIteCode, CustInformation.CusCode)).ToString();
                     }

@@ -73,8 +73,7 @@ namespace WinPOS.Views
                         TextBox tb_finalprice = (TextBox)grid.FindName("finalprice");
 
                         // Every empty field is set to "0" before any Convert.ToDecimal call,
-                        // because converting an empty string throws. Non-numeric text still throws
-                        // further down.
+                        // because converting an empty string throws.
                         if (tb_unitprice.Text == null || tb_unitprice.Text == "")
                         {
                             tb_unitprice.Text = "0";
@@ -110,6 +109,17 @@ namespace WinPOS.Views
                         if (tb_finalprice.Text == null || tb_finalprice.Text == "")
                         {
                             tb_finalprice.Text = "0";
+                        }
+
+                        // Text that is not a number, such as a lone comma, is left to
+                        // textbox_Validation, which warns and puts a number back.
+                        decimal number;
+                        if (!decimal.TryParse(tb_unitprice.Text, out number) || !decimal.TryParse(tb_unitsA.Text, out number) || !decimal.TryParse(tb_unitsB.Text, out number) ||
+                            !decimal.TryParse(tb_qtyfA.Text, out number) || !decimal.TryParse(tb_qtyfB.Text, out number) || !decimal.TryParse(tb_discA.Text, out number) ||
+                            !decimal.TryParse(tb_discB.Text, out number))
+                        {
+                            validating = true;
+                            return;
                         }
 
                         // Unit B is the larger unit: A = B * StpSyntAB, rounded to 4 places. For
@@ -162,7 +172,7 @@ namespace WinPOS.Views
                                 {
                                     // A matching tier overrides the unit price. When its Discount
                                     // is zero, its Discount2 goes into the first discount field
-                                    // and discB keeps its current value.
+                                    // and discB is cleared.
                                     tb_unitprice.Text = QtyDiscountInfo.Price.ToString();
                                     if (QtyDiscountInfo.Discount != 0)
                                     {
@@ -172,19 +182,21 @@ namespace WinPOS.Views
                                     else
                                     {
                                         tb_discA.Text = QtyDiscountInfo.Discount2.ToString();
+                                        tb_discB.Text = "0";
                                     }
                                 }
                                 else
                                 {
-                                    // No tier matches this quantity, so the discounts go back to
-                                    // their defaults for this item and customer while the unit
-                                    // price stays unchanged.
+                                    // No tier matches this quantity, so the unit price and the
+                                    // discounts go back to their defaults for this item and
+                                    // customer.
+                                    tb_unitprice.Text = itemsVM.ResetUnitPrice(code, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
                                     tb_discA.Text = itemsVM.ResetDiscountA(code, CustInformation.CusCode).ToString();
                                     tb_discB.Text = itemsVM.ResetDiscountB(code, CustInformation.CusCode).ToString();
                                 }
 
                             }
-                            else if (tb_unitsA.Text == "0")
+                            else if (Convert.ToDecimal(tb_unitsA.Text) == 0)
                             {
                                 tb_unitprice.Text = itemsVM.ResetUnitPrice(code, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
                                 tb_discA.Text = itemsVM.ResetDiscountA(code, CustInformation.CusCode).ToString();

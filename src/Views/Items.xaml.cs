@@ -106,18 +106,18 @@ namespace WinPOS.Views
             {
                 InputTimer.Stop();
                 TimerTick = 0;
-                // Sorting is reapplied before each filter pass because itemsList may have been
-                // replaced by the unsorted full or category list. A sort code other than "1" to
-                // "6" leaves the order unchanged.
+                // Each filter pass starts again from the category or full list, which is unsorted,
+                // so sorting is reapplied. A sort code other than "1" to "6" leaves the order
+                // unchanged.
+                itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
                 if (App.sortItems == "1") { itemsList = itemsList.OrderBy(c => c.StpIteDescription).ToList(); }
                 if (App.sortItems == "2") { itemsList = itemsList.OrderBy(c => c.StpIteCode).ToList(); }
                 if (App.sortItems == "3") { itemsList = itemsList.OrderBy(c => c.HistoryVisibility).ToList(); }
                 if (App.sortItems == "4") { itemsList = itemsList.OrderByDescending(c => c.StpIteDescription).ToList(); }
                 if (App.sortItems == "5") { itemsList = itemsList.OrderByDescending(c => c.StpIteCode).ToList(); }
                 if (App.sortItems == "6") { itemsList = itemsList.OrderByDescending(c => c.HistoryVisibility).ToList(); }
-                 // The filter runs on whatever itemsList currently holds, so typing more
-                 // characters narrows the previous result. The query handlers reset itemsList to
-                 // the category or full list only when the text gets shorter or becomes empty.
+                 // The filter runs on the whole category or full list, so a changed query or a
+                 // longer id finds items that an earlier query left out.
                  itemsList = itemsList.Where(c => (c.StpIteCode.ToLower().Contains(Query_Text.ToLower()) || c.StpIteDescription.ToLower().Contains(Query_Text.ToLower()) || c.CocTrId == Query_Text)).ToList();
                 ItemsListView.ItemsSource = itemsList;
     }

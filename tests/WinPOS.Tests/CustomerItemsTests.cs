@@ -51,6 +51,7 @@ namespace WinPOS.Tests
             List<ATLI> stored = orderitemsVM.GetOrderItemsByOrd(order.ThrAutonumber);
             Assert.Equal(new[] { "I100", "I200" }, stored.Select(x => x.TliIteCode).OrderBy(x => x));
             Assert.Equal(10m, stored.Single(x => x.TliIteCode == "I100").TliPosotitaA);
+            Assert.Equal("True", itemsVM.GetItemsByCus("C001").Single(x => x.StpIteCode == "I100").Selected);
             using (var c = TestDb.Open())
             {
                 Assert.Equal("True", c.ExecuteScalar<string>("Select Selected From ASTP Where StpIteCode = ?", "I100"));

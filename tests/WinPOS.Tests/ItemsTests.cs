@@ -83,6 +83,18 @@ namespace WinPOS.Tests
             Assert.Equal(5m, qtydiscountsVM.GetQtyDiscount("C001", "I200", "50").Discount);
             Assert.Null(qtydiscountsVM.GetQtyDiscount("C001", "I200", "5"));
             Assert.Null(qtydiscountsVM.GetQtyDiscount("C002", "I200", "20"));
+
+            // A fractional quantity as a Greek-culture box holds it.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("el-GR");
+            try
+            {
+                Assert.Equal(0.90m, qtydiscountsVM.GetQtyDiscount("C001", "I200", "12,5").Price);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

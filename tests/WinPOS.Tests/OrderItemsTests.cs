@@ -83,6 +83,7 @@ namespace WinPOS.Tests
             Assert.False(TextBoxValidation.ValidateNumeric("12.5"));
             Assert.False(TextBoxValidation.ValidateNumeric("1,2,3"));
             Assert.False(TextBoxValidation.ValidateNumeric("-3"));
+            Assert.False(TextBoxValidation.ValidateNumeric(","));
         }
     }
 }
