@@ -156,7 +156,7 @@ namespace WinPOS.Views
 
                 // The catalogue entry for the deleted item has its quantities and prices reset to
                 // zero, so the catalogue no longer shows it as ordered.
-                var itemsInfo = App.itemsListAll.First(p => p.StpIteCode == tliOrderItem.TliIteCode);
+                var itemsInfo = App.itemsListAll.FirstOrDefault(p => p.StpIteCode == tliOrderItem.TliIteCode);
                 if (itemsInfo != null)
                 {
                     itemsInfo.UnitsA = 0;
@@ -207,11 +207,10 @@ namespace WinPOS.Views
                 if (textBox_prs.Text.Trim() == ":") textBox_prs.Text = "";
             }
             ATPL troppliromis;
-            // When the order has no payment method, the customer's CusMetrPist is used for the
-            // description, but the prefix still shows MyOrder.ThrTPl.
+            // When the order has no payment method, the customer's CusMetrPist is shown.
             if (MyOrder.ThrTPl != null) troppliromis = troppliromisVM.GetTropPliromis(MyOrder.ThrTPl);
             else troppliromis = troppliromisVM.GetTropPliromis(CustomerInfo.CusMetrPist);
-            if (troppliromis != null) textBox_tpl.Text = MyOrder.ThrTPl + ": " + troppliromis.TplDescription;
+            if (troppliromis != null) textBox_tpl.Text = troppliromis.TplCode + ": " + troppliromis.TplDescription;
             if (textBox_tpl.Text.Trim() == ":") textBox_tpl.Text = "";
 
             orderitemsList = orderitemsVM.GetOrderItemsByOrd(MyOrder.ThrAutonumber).ToList();

@@ -189,15 +189,17 @@ namespace WinPOS.Views
                                 else
                                 {
                                     // When the row's first discount is zero, its second discount
-                                    // goes into discA and discB keeps its current value.
+                                    // goes into discA and discB is cleared.
                                     discA.Text = (QtyDiscountInfo.Discount2).ToString();
+                                    discB.Text = "0";
                                 }
                             }
                             else
                             {
-                                // With no matching row, both discounts go back to the
-                                // item/customer defaults returned by ResetDiscountA and
-                                // ResetDiscountB.
+                                // With no matching row, the price and both discounts go back to
+                                // the item/customer defaults returned by ResetUnitPrice,
+                                // ResetDiscountA and ResetDiscountB.
+                                unitprice.Text = itemsVM.ResetUnitPrice(orderitem.TliIteCode, CustomerInfo.CusCode, CustomerInfo.CusTimok, ItemInfo.StpPriceXond.ToString()).ToString();
                                 discA.Text = (itemsVM.ResetDiscountA(orderitem.TliIteCode, CustomerInfo.CusCode)).ToString();
                                 discB.Text = (itemsVM.ResetDiscountB(orderitem.TliIteCode, CustomerInfo.CusCode)).ToString();
                             }
@@ -463,10 +465,12 @@ namespace WinPOS.Views
                             else
                             {
                                 discA.Text = (QtyDiscountInfo.Discount2).ToString();
+                                discB.Text = "0";
                             }
                         }
                         else
                         {
+                            unitprice.Text = itemsVM.ResetUnitPrice(orderitem.TliIteCode, CustomerInfo.CusCode, CustomerInfo.CusTimok, ItemInfo.StpPriceXond.ToString()).ToString();
                             discA.Text = itemsVM.ResetDiscountA(orderitem.TliIteCode, CustomerInfo.CusCode).ToString();
                             discB.Text = itemsVM.ResetDiscountB(orderitem.TliIteCode, CustomerInfo.CusCode).ToString();
                         }

@@ -73,6 +73,13 @@ namespace WinPOS.Views
                         if (textBox_totalprice.Text == null || textBox_totalprice.Text == "") textBox_totalprice.Text = "0";
                         if (textBox_finalprice.Text == null || textBox_finalprice.Text == "") textBox_finalprice.Text = "0";
 
+                        // Text that is not a number, such as a lone comma, is left to freeQty,
+                        // which warns and clears it.
+                        decimal number;
+                        if (!decimal.TryParse(textBox_unitprice.Text, out number) || !decimal.TryParse(textBox_unitsA.Text, out number) || !decimal.TryParse(textBox_unitsB.Text, out number) ||
+                            !decimal.TryParse(textBox_qtyfA.Text, out number) || !decimal.TryParse(textBox_qtyfB.Text, out number) || !decimal.TryParse(textBox_discA.Text, out number) ||
+                            !decimal.TryParse(textBox_discB.Text, out number)) return;
+
                         // B units convert to A units by multiplying by StpSyntAB, rounded to 4
                         // decimals. For example, 3 B with StpSyntAB 12 gives 36 A.
                         if (fieldName == "unitsB") textBox_unitsA.Text = (Math.Round((Convert.ToDecimal(textBox_unitsB.Text) * ItemInfo.StpSyntAB), 4)).ToString();
@@ -106,19 +113,20 @@ namespace WinPOS.Views
                                 // the user.
                                 textBox_unitprice.Text = QtyDiscountInfo.Price.ToString();
                                 // When the first discount is zero, Discount2 goes into discA and
-                                // discB keeps its current value.
+                                // discB is cleared.
                                 if (QtyDiscountInfo.Discount != 0)
                                 {
                                     textBox_discA.Text = QtyDiscountInfo.Discount.ToString();
                                     textBox_discB.Text = QtyDiscountInfo.Discount2.ToString();
                                 }
-                                else { textBox_discA.Text = QtyDiscountInfo.Discount2.ToString(); }
+                                else { textBox_discA.Text = QtyDiscountInfo.Discount2.ToString(); textBox_discB.Text = "0"; }
                             }
                             else
                             {
-                                // With no matching quantity discount, both discounts are reset
-                                // from itemsVM for this item and customer. This drops any discount
-                                // from an earlier quantity break.
+                                // With no matching quantity discount, the price and both
+                                // discounts are reset from itemsVM for this item and customer.
+                                // This drops any price or discount from an earlier quantity break.
+                                textBox_unitprice.Text = itemsVM.ResetUnitPrice(orderitem.TliIteCode, CustomerInfo.CusCode, CustomerInfo.CusTimok, ItemInfo.StpPriceXond.ToString()).ToString();
                                 textBox_discA.Text = (itemsVM.ResetDiscountA(orderitem.TliIteCode, CustomerInfo.CusCode)).ToString();
                                 textBox_discB.Text = (itemsVM.ResetDiscountB(orderitem.TliIteCode, CustomerInfo.CusCode)).ToString();
                             }

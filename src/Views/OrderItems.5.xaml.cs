@@ -107,7 +107,7 @@ namespace WinPOS.Views
                         // values, and the value is recomputed from the new A quantity, for example
                         // 2.50 * 12 = 30.00.
                         newOrderItem.TliAjia = Math.Round(orderitem.TliPrice * posA, 2);
-                        newOrderItem.TliEkptosiPerCent = 100;
+                        newOrderItem.TliEkptosiPerCent = 0;
                         newOrderItem.TliEkptosi = 0;
                         newOrderItem.TliKAjia = 0;
                         newOrderItem.TliPosotitaB = posB;
@@ -218,10 +218,9 @@ namespace WinPOS.Views
             {
                 decimal newPrice = 0;
                 decimal newDiscount = 0;
-                // Substring(8) skips exactly eight characters, the length of "oiunitsA" and
-                // "oiunitsB". For the "oiekptos2" and "oiprice" tags the cut falls at a different
-                // place in the prefix.
-                int tliAutoNumber = Convert.ToInt32(tb.Tag.ToString().Substring(8));
+                // The line number follows the prefix: eight characters for "oiunitsA" and
+                // "oiunitsB", nine for "oiekptos2" and seven for "oiprice".
+                int tliAutoNumber = Convert.ToInt32(tb.Tag.ToString().Substring(fieldName.Contains("oiekptos2") ? 9 : fieldName.Contains("oiprice") ? 7 : 8));
                 TextBox posA = (TextBox)OrdItemsListView.FindName("oiunitsA" + tliAutoNumber.ToString());
                 TextBox posB = (TextBox)OrdItemsListView.FindName("oiunitsB" + tliAutoNumber.ToString());
                 TextBox disc = (TextBox)OrdItemsListView.FindName("oiekptos2" + tliAutoNumber.ToString());
@@ -231,6 +230,11 @@ namespace WinPOS.Views
                 // orderitemsList.
                 ATLI orderitem = orderitemsList.First(p => p.TliAutoNumber == tliAutoNumber);
                 ASTP info = App.itemsListAll.First(p => p.StpIteCode == orderitem.TliIteCode);
+
+                // A box that is cleared or holds no number yet, such as a lone comma, changes
+                // nothing.
+                decimal number;
+                if (!decimal.TryParse(tb.Text, out number)) return;
 
                 // Update the unitsA
                 if (fieldName.Contains("oiunitsA") && (posA.Text != String.Empty && posA.Text != null))
@@ -313,9 +317,9 @@ namespace WinPOS.Views
                     else
                     {
                         decimal posBNew = Convert.ToDecimal(posB.Text);
-                        // Unit A is derived back from unit B through the same conversion plus the
-                        // free A quantity. Unlike the unit A path, this value is not rounded.
-                        decimal posANew = posBNew * info.StpSyntAB + orderitem.TliPosotitaFreeA;
+                        // Unit A is derived back from unit B through the same conversion; the free
+                        // A quantity is kept apart and not charged. This value is not rounded.
+                        decimal posANew = posBNew * info.StpSyntAB;
 
                         // Count the free (offer)  
                         decimal posFreeA = info.StpPolAPlirPosotita;   // 3
@@ -352,14 +356,18 @@ namespace WinPOS.Views
                         //Check if new value is different from the exisitng
                         if (Convert.ToDecimal(disc.Text) != orderitem.TliEkptosiPerCent)
                         {
+                            decimal oldDiscount = orderitem.TliEkptosiPerCent;
+                            decimal oldKAjia = orderitem.TliKAjia;
                             newDiscount = Convert.ToDecimal(disc.Text);
                             orderitem.TliEkptosiPerCent = this.InformPriceAndDiscountAttributes(newDiscount, orderitem.DiscountChangeStr);
                             //Prokeimenou pote na  Yapplirwthei to TliEkptosiPerCent, prepei na yparxei TliAjia
-                            orderitem.TliKAjia = orderitem.TliAjia - (orderitem.TliAjia * orderitem.TliEkptosiPerCent / 100) - newDiscount;
+                            orderitem.TliKAjia = orderitem.TliAjia - (orderitem.TliAjia * orderitem.TliEkptosiPerCent / 100);
                             if (orderitem.TliKAjia < 0)
                             {
-                                // reset price
-                                disc.Text = orderitem.TliEkptosiPerCent.ToString("##0.00");
+                                // reset the line and the box to the stored discount
+                                orderitem.TliEkptosiPerCent = oldDiscount;
+                                orderitem.TliKAjia = oldKAjia;
+                                disc.Text = oldDiscount.ToString("##0.00");
                             }
                             else
                             {
@@ -385,6 +393,8 @@ namespace WinPOS.Views
                         //Anagnwrizw oti exei allxei to kostos
                         if (Convert.ToDecimal(price.Text) != orderitem.TliPrice)
                         {
+                            decimal oldPrice = orderitem.TliPrice;
+                            decimal oldAjia = orderitem.TliAjia;
                             newPrice = Convert.ToDecimal(price.Text);
                             orderitem.TliPrice = this.InformPriceAndDiscountAttributes(newPrice, orderitem.PriceChangeStr);
                             orderitem.TliAjia = (orderitem.TliPrice * orderitem.TliPosotitaA);
@@ -393,8 +403,10 @@ namespace WinPOS.Views
                             decimal newValue = orderitem.TliAjia - (orderitem.TliAjia * orderitem.TliEkptosiPerCent / 100);
                             if (newValue < 0)
                             {
-                                // reset price
-                                price.Text = orderitem.TliPrice.ToString("##0.00");
+                                // reset the line and the box to the stored price
+                                orderitem.TliPrice = oldPrice;
+                                orderitem.TliAjia = oldAjia;
+                                price.Text = oldPrice.ToString("##0.00");
                             }
                             else
                             {

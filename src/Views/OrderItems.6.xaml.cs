@@ -81,10 +81,9 @@ namespace WinPOS.Views
                                     }
 
                                     // Accepts digits with at most one comma, for example "12",
-                                    // "12,5", ",5" and "12,". Convert.ToDecimal below parses with
-                                    // the current culture, so a comma is read as the decimal
-                                    // separator only under a culture that uses one. A lone ","
-                                    // also passes this pattern.
+                                    // "12,5", ",5" and "12,", but not a lone ",". Convert.ToDecimal
+                                    // below parses with the current culture, so a comma is read as
+                                    // the decimal separator only under a culture that uses one.
                                     if (TextBoxValidation.ValidateNumeric(tbn.Text))
                                     {
                                         if (fieldName == "discA" || fieldName == "discB")
@@ -131,13 +130,12 @@ namespace WinPOS.Views
                                                     }
 
                                                     // When A is entered as 100 while B is already 100, B
-                                                    // is blanked without a message. tliDisc2 still holds
-                                                    // 100, so the sum check below also fires and blanks
-                                                    // A.
+                                                    // is blanked without a message.
                                                     if (Convert.ToDecimal(tbn.Text) == 100 && tliDisc2 == 100)
                                                     {
 
                                                         tbnb.Text = "";
+                                                        tliDisc2 = 0;
                                                     }
 
 
