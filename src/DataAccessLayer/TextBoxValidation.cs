@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace WinPOS.DataAccessLayer
@@ -11,6 +12,16 @@ namespace WinPOS.DataAccessLayer
         public static bool ValidateNumeric(string text)
         {
             return Regex.IsMatch(text, @"^([0-9]+(\,)?[0-9]*|\,[0-9]+)?$");
+        }
+
+        /// <summary>
+        /// True when every text reads as a number in the current culture, as Convert.ToDecimal
+        /// reads it.
+        /// </summary>
+        public static bool AreNumbers(params string[] texts)
+        {
+            decimal number;
+            return texts.All(text => decimal.TryParse(text, out number));
         }
     }
 }

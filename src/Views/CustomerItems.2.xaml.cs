@@ -41,9 +41,9 @@ namespace WinPOS.Views
             // Restarts the input delay count so the list is filtered only once typing pauses, not
             // on every keystroke.
             TimerTick = 0;
-            // A shorter query than the last one, or an empty one, can match items that earlier
-            // narrowing removed, so the list is first reset to the category subset when one is
-            // chosen, otherwise to every item. Longer queries keep narrowing the current list.
+            // A shorter query than the last one, or an empty one, puts back the category subset
+            // when one is chosen, otherwise every item; InputTimer_Tick also starts each filter
+            // pass from that list.
             if (args.QueryText.Length < prevLen || args.QueryText.Length == 0)
             {
                 if (itemsListCtg != null)

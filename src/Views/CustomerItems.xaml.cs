@@ -536,9 +536,8 @@ namespace WinPOS.Views
             TimerTick = 0;
 
 
-            // A shorter or empty query cannot be answered by narrowing the list already filtered,
-            // so the list is reset to the category list if one is set, else to all of the
-            // customer's items, before the timer filters again.
+            // A shorter or empty query puts back the category list if one is set, else all of the
+            // customer's items; InputTimer_Tick also starts each filter pass from that list.
             if ((args.QueryText.Length < prevLen) || (args.QueryText.Length == 0))
             {
                 if (itemsListCtg != null)

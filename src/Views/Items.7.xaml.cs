@@ -13,6 +13,7 @@ using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Navigation;
 
 using System.Xml.Serialization;
+using WinPOS.DataAccessLayer;
 using WinPOS.ViewModels;
 using WinPOS.Models;
 using Windows.UI;
@@ -113,10 +114,7 @@ namespace WinPOS.Views
 
                         // Text that is not a number, such as a lone comma, is left to
                         // textbox_Validation, which warns and puts a number back.
-                        decimal number;
-                        if (!decimal.TryParse(tb_unitprice.Text, out number) || !decimal.TryParse(tb_unitsA.Text, out number) || !decimal.TryParse(tb_unitsB.Text, out number) ||
-                            !decimal.TryParse(tb_qtyfA.Text, out number) || !decimal.TryParse(tb_qtyfB.Text, out number) || !decimal.TryParse(tb_discA.Text, out number) ||
-                            !decimal.TryParse(tb_discB.Text, out number))
+                        if (!TextBoxValidation.AreNumbers(tb_unitprice.Text, tb_unitsA.Text, tb_unitsB.Text, tb_qtyfA.Text, tb_qtyfB.Text, tb_discA.Text, tb_discB.Text))
                         {
                             validating = true;
                             return;

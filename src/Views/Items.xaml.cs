@@ -391,9 +391,8 @@ namespace WinPOS.Views
             { ItemsSortPopup.IsOpen = false; }
             // Restarting the count on every change means the search runs only after typing pauses.
             TimerTick = 0;
-            // A shorter or empty query has to search a wider set than the current filtered list.
-            // Without this reset, deleting characters could never bring back items removed by
-            // earlier, longer queries.
+            // A shorter or empty query puts back the category or full list; InputTimer_Tick also
+            // starts each filter pass from that list.
             if ((args.QueryText.Length < prevLen) || (args.QueryText.Length == 0))
             {
                 if (itemsListCtg != null)

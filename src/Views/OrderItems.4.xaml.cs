@@ -75,10 +75,8 @@ namespace WinPOS.Views
 
                         // Text that is not a number, such as a lone comma, is left to freeQty,
                         // which warns and clears it.
-                        decimal number;
-                        if (!decimal.TryParse(textBox_unitprice.Text, out number) || !decimal.TryParse(textBox_unitsA.Text, out number) || !decimal.TryParse(textBox_unitsB.Text, out number) ||
-                            !decimal.TryParse(textBox_qtyfA.Text, out number) || !decimal.TryParse(textBox_qtyfB.Text, out number) || !decimal.TryParse(textBox_discA.Text, out number) ||
-                            !decimal.TryParse(textBox_discB.Text, out number)) return;
+                        if (!TextBoxValidation.AreNumbers(textBox_unitprice.Text, textBox_unitsA.Text, textBox_unitsB.Text, textBox_qtyfA.Text, textBox_qtyfB.Text,
+                            textBox_discA.Text, textBox_discB.Text)) return;
 
                         // B units convert to A units by multiplying by StpSyntAB, rounded to 4
                         // decimals. For example, 3 B with StpSyntAB 12 gives 36 A.
