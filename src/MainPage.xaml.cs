@@ -57,7 +57,7 @@ namespace WinPOS
         // Εισαγωγή Τρέχουσας Ημερομηνίας και Ώρας
         void timer_Tick(object sender, object e) // Το Timer_Tick αποτελεί Handler ο οποίος καλείται αυτόματα σε κάθε Tick
         {
-            curdate.Text = App.dateFormater.Format(DateTime.Now).ToString() + "   " + App.timeFormater.Format(DateTime.Now).ToString();
+            curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
         }
 
         // Τοποθέτηση του Σημείου Εισαγωγής - Caret
@@ -222,7 +222,7 @@ namespace WinPOS
 
             using (var c = new SQLiteConnection(SQLiteConnectionString.DBPath))
             {
-                bool iknow = c.Table<USRTMP>().Where(aa => aa.AppLogin == userid.Text && aa.AppPassword == password.Password).SingleOrDefault() != null ? true : false;
+                bool iknow = c.Table<USRTMP>().Where(aa => aa.AppLogin == userid.Text && aa.AppPassword == password.Password).SingleOrDefault() != null;
 
                 if (iknow == true)
                 {

@@ -24,7 +24,7 @@ namespace WinPOS.DataAccessLayer
             if (value != null && value is int)
             {
                 var code = (int)value;
-                var cusvis = visVM.GetCustomerVisit((int)code);
+                var cusvis = visVM.GetCustomerVisit(code);
 
                 if (cusvis != null)
                 {

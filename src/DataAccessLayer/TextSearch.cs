@@ -31,17 +31,11 @@ public class TextSearch
         public static string RemoveTonous(string accentedStr)
         {
 
-            char[] replacementArray = TextSearch.replacementArray;
-            char[] accentsArray = TextSearch.accentsArray;
             // The upper-cased copies keep the same index alignment. ToUpper follows the current
             // culture.
-            string replacementArrayUpperS = new string(replacementArray);
-            replacementArrayUpperS = replacementArrayUpperS.ToUpper();
-            char[] replacementArrayUpper = replacementArrayUpperS.ToCharArray();
+            char[] replacementArrayUpper = new string(replacementArray).ToUpper().ToCharArray();
 
-            string accentsArrayUpperS = new string(accentsArray);
-            accentsArrayUpperS = accentsArrayUpperS.ToUpper();
-            char[] accentsArrayUpper = accentsArrayUpperS.ToCharArray();
+            char[] accentsArrayUpper = new string(accentsArray).ToUpper().ToCharArray();
 
             StringBuilder sb = new StringBuilder();
 

@@ -120,10 +120,10 @@ namespace WinPOS.ViewModels
             var colIdNew = 0;
             var colItemIdNew = 0;
 
-            var g = 0;
+            var headerRows = 0;
 
-            var b = 0;
-            var f = 0;
+            var lineRows = 0;
+            var countRows = 0;
 
             decimal synolo = 0;
 
@@ -153,7 +153,7 @@ namespace WinPOS.ViewModels
                             if (customer != null && customer.IsActive == "1")
                             {
                                 // Αντιγραφή ΕΙΣΠΡΑΞΗΣ 
-                                g = newWpCon.Insert(new ATHRX
+                                headerRows = newWpCon.Insert(new ATHRX
                                 {
                                     ThrAutonumber = colIdNew,
                                     ThrCollectionNo = null,
@@ -172,7 +172,7 @@ namespace WinPOS.ViewModels
 
                                 // Insert returns the number of rows added, so 0 means the header
                                 // was not written.
-                                if (g == 0)
+                                if (headerRows == 0)
                                 {
                                     answer = "Για την Είσπραξη " + string.Concat(collection.ThrCollectionNo, " ", collection.ThrDate).Trim() + " η αντιγραφή απέτυχε για απροσδιόριστους λόγους.";
                                 }
@@ -201,7 +201,7 @@ namespace WinPOS.ViewModels
                                             if (item != null)
                                             {
 
-                                                b = newWpCon.Insert(new ATLIX
+                                                lineRows = newWpCon.Insert(new ATLIX
                                                 {
                                                     TliAutoNumber = colItemIdNew,
                                                     ThrAutonumber = colIdNew,
@@ -220,10 +220,10 @@ namespace WinPOS.ViewModels
                                                     TliIsDeleted = null
                                                 });
 
-                                                if (b == 1)
+                                                if (lineRows == 1)
                                                 {
                                                     answer = "ok";
-                                                    f = f + 1;
+                                                    countRows = countRows + 1;
                                                     synolo = synolo + item.TliAjia;
                                                 }
                                                 else
@@ -245,9 +245,10 @@ namespace WinPOS.ViewModels
                                         }
                                     }
 
-                                    // f counts the lines copied; with no lines the copy is refused
-                                    // and rolled back even though the header insert succeeded.
-                                    if (f == 0)
+                                    // countRows counts the lines copied; with no lines the copy is
+                                    // refused and rolled back even though the header insert
+                                    // succeeded.
+                                    if (countRows == 0)
                                     {
                                         answer = "Η Είσπραξη " + string.Concat(collection.ThrCollectionNo, " ", collection.ThrDate).Trim() + " δεν μπορεί να αντιγραφεί. Δεν βρέθηκε καμμία γραμμή.";
                                     }
@@ -256,7 +257,7 @@ namespace WinPOS.ViewModels
                                         // The copied header keeps the source total. It is only
                                         // recalculated from the copied lines when some lines were
                                         // not copied.
-                                        if (xcitems.Count() != f)
+                                        if (xcitems.Count() != countRows)
                                         {
                                             newWpCon.Execute("Update ATHRX Set ThrSynolo = ? Where ThrAutonumber = ?", new object[] { synolo, colIdNew });
                                         }

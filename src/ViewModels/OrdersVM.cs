@@ -309,10 +309,9 @@ namespace WinPOS.ViewModels
                                                     countRows = countRows + 1;
 
                                                     // Συνυπολογισμός ποσών της Παραγγελίας
-                                                    var itmpfpa = 0.00m;
                                                     // The tax rate comes from the item's current VAT
                                                     // percent, not the rate stored on the old line.
-                                                    itmpfpa = item.StpVatPerCent;
+                                                    var itmpfpa = item.StpVatPerCent;
                                                     // The line discount is taken as gross value minus
                                                     // net value.
                                                     var itmtekptosi = curline.TliAjia - curline.TliKAjia;
