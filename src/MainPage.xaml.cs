@@ -235,8 +235,8 @@ namespace WinPOS
             
             foreach (InitJson wd in wj)
             {
-                var localSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
-                localSettings.Values["Url"] = wd.Url;
+                var roamingSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
+                roamingSettings.Values["Url"] = wd.Url;
 
                 pring.IsActive = true;
                 pringmsg.Visibility = Visibility.Visible;
@@ -269,8 +269,8 @@ namespace WinPOS
         // Έλεγχα URL & Password Changing
         private void userid_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var localSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
-            localSettings.Values["UserId"] = userid.Text;
+            var roamingSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
+            roamingSettings.Values["UserId"] = userid.Text;
         }
 
         // The password stays in this device's local settings; roaming settings would copy it to

@@ -555,35 +555,35 @@ namespace WinPOS.Views
                 // Otherwise the user gets a message and nothing is stored.
                 if (CustomerInfo.IsActive == "1")
                 {
-                    ATLIX tmpATHRX = new ATLIX();
+                    ATLIX copyATLIX = new ATLIX();
 
-                    tmpATHRX.ThrAutonumber = MyCollection.ThrAutonumber;
+                    copyATLIX.ThrAutonumber = MyCollection.ThrAutonumber;
                     // A copy gets a fresh id from the view model and TliCollectionNo "0". It takes
                     // every other field from the source line, including type, cheque data, amount
                     // and remark, and keeps this collection's ThrAutonumber.
-                    tmpATHRX.TliAutoNumber = collectionitemsVM.GetNewCollectionItemId();
+                    copyATLIX.TliAutoNumber = collectionitemsVM.GetNewCollectionItemId();
 
-                    tmpATHRX.TliCollectionNo = "0";
+                    copyATLIX.TliCollectionNo = "0";
                     // Parastatiko
-                    tmpATHRX.TliPrsCode = tmpATLIX.TliPrsCode;
-                    tmpATHRX.TliPrsSeira = tmpATLIX.TliPrsSeira;
-                    tmpATHRX.TliPrsNumber = tmpATLIX.TliPrsNumber;
-                    tmpATHRX.TliType = tmpATLIX.TliType;
+                    copyATLIX.TliPrsCode = tmpATLIX.TliPrsCode;
+                    copyATLIX.TliPrsSeira = tmpATLIX.TliPrsSeira;
+                    copyATLIX.TliPrsNumber = tmpATLIX.TliPrsNumber;
+                    copyATLIX.TliType = tmpATLIX.TliType;
 
-                    tmpATHRX.TliCheckNumber = tmpATLIX.TliCheckNumber;
-                    tmpATHRX.TliEkdDate = tmpATLIX.TliEkdDate;
-                    tmpATHRX.TliExpDate = tmpATLIX.TliExpDate;
-                    tmpATHRX.TliCity = tmpATLIX.TliCity;
-                    tmpATHRX.TliBankCode = tmpATLIX.TliBankCode;
+                    copyATLIX.TliCheckNumber = tmpATLIX.TliCheckNumber;
+                    copyATLIX.TliEkdDate = tmpATLIX.TliEkdDate;
+                    copyATLIX.TliExpDate = tmpATLIX.TliExpDate;
+                    copyATLIX.TliCity = tmpATLIX.TliCity;
+                    copyATLIX.TliBankCode = tmpATLIX.TliBankCode;
 
-                    tmpATHRX.TliAjia = tmpATLIX.TliAjia;
-                    tmpATHRX.TliRemark = tmpATLIX.TliRemark;
-                    tmpATHRX.TliIsDeleted = null;
+                    copyATLIX.TliAjia = tmpATLIX.TliAjia;
+                    copyATLIX.TliRemark = tmpATLIX.TliRemark;
+                    copyATLIX.TliIsDeleted = null;
 
                     // The line is stored through the view model first and only then added to the
                     // in-memory list, so the count and the total shown reflect what was written.
-                    collectionitemsVM.CreateCollectionItem(tmpATHRX);
-                    collectionitemsList.Add(tmpATHRX);
+                    collectionitemsVM.CreateCollectionItem(copyATLIX);
+                    collectionitemsList.Add(copyATLIX);
                     // The list is a plain List and raises no change notifications. Clearing
                     // ItemsSource and setting it again forces the ListView to show the added or
                     // removed line.

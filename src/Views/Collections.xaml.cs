@@ -83,7 +83,7 @@ namespace WinPOS.Views
 
         private void timer_Tick(object sender, object e)
         {
-            curdate.Text = App.dateFormater.Format(DateTime.Now).ToString() + "   " + App.timeFormater.Format(DateTime.Now).ToString();
+            curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
         }
 
 
@@ -715,8 +715,7 @@ namespace WinPOS.Views
             {
                 CustInfoPopup.IsOpen = false;
             }
-            string result = string.Empty;
-            result = IC.InternetConnectionCheck();
+            string result = IC.InternetConnectionCheck();
             if (result != "ok")
             {
                 var dialog = new MessageDialog(result);
@@ -834,20 +833,20 @@ namespace WinPOS.Views
                     }
                     string url = "http://" + roamingSettings.Values["Url"].ToString() + @"sendcollections.php";
                     string postData = "login=" + Uri.EscapeDataString(roamingSettings.Values["UserId"].ToString()) + "&password=" + Uri.EscapeDataString(ApplicationData.Current.LocalSettings.Values["Password"].ToString()) + "&jathr=" + Uri.EscapeDataString(jathrvalues);
-                    string result1 = await client.HttpRequestSend(url, postData);
-                    if (result1.Trim() == "[]")
+                    string reply = await client.HttpRequestSend(url, postData);
+                    if (reply.Trim() == "[]")
                     {
-                        var dialog = new MessageDialog("Η Αποστολή απέτυχε ...\n" + result1);
+                        var dialog = new MessageDialog("Η Αποστολή απέτυχε ...\n" + reply);
                         await dialog.ShowAsync();
                     }
                     else
                     {
-                        if (result1.Length > 12)
+                        if (reply.Length > 12)
                         {
-                            if (result1.Substring(0, 12) == "{\"ThrCollect")
+                            if (reply.Substring(0, 12) == "{\"ThrCollect")
                             {
-                                result1 = regex.Replace(result1, match => ((char)Int32.Parse(match.Value.Substring(2), System.Globalization.NumberStyles.HexNumber)).ToString());
-                                string colnumber = result1.Substring(15, result1.Length-18).Replace("\\", "");
+                                reply = regex.Replace(reply, match => ((char)Int32.Parse(match.Value.Substring(2), System.Globalization.NumberStyles.HexNumber)).ToString());
+                                string colnumber = reply.Substring(15, reply.Length-18).Replace("\\", "");
                                 tb.Text = colnumber;
                                 collection.ThrCollectionNo = colnumber;
                                 collectionsVM.UpdateCollectionNo(thrAutonumber, colnumber);
@@ -857,7 +856,7 @@ namespace WinPOS.Views
                             }
                             else
                             {
-                                var dialog = new MessageDialog("Η Αποστολή απέτυχε ...\n" + result1);
+                                var dialog = new MessageDialog("Η Αποστολή απέτυχε ...\n" + reply);
                                 await dialog.ShowAsync();
                             }
                         }
@@ -977,7 +976,7 @@ namespace WinPOS.Views
                 }
                 else
                 {
-                    string autostr1 = "";
+                    string phoneFax = "";
                     StorageFolder assetspace = Windows.Storage.KnownFolders.PicturesLibrary;
 
                     // dynamically generate an HTML page to print
@@ -985,17 +984,17 @@ namespace WinPOS.Views
                     sb.Append("<!-- saved from url=(0016)http://localhost -->\r\n");
                     sb.Append("<!DOCTYPE html>\r\n"); // HTML 5
                     sb.Append("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"/>\r\n");
-                    string res = CustomerInfo.CusCode;
+                    string customerCode = CustomerInfo.CusCode;
                     if (CustomerInfo.CusCode.IndexOf("~") > 0) 
                     {
-                        res = CustomerInfo.CusCode.Substring(0, CustomerInfo.CusCode.IndexOf("~"));
+                        customerCode = CustomerInfo.CusCode.Substring(0, CustomerInfo.CusCode.IndexOf("~"));
                     }
-                    string mach = collection.ThrCollectionNo;
-                    if (mach != null) 
+                    string colnumber = collection.ThrCollectionNo;
+                    if (colnumber != null) 
                     {
-                        mach = mach.Replace("/", "~");
+                        colnumber = colnumber.Replace("/", "~");
                     }
-                    string filename = res + "-" + String.Format("{0:ddMMyyyy}", DateTime.Now) + String.Format("{0:HHmm}", DateTime.Now) + "-" + mach;
+                    string filename = customerCode + "-" + String.Format("{0:ddMMyyyy}", DateTime.Now) + String.Format("{0:HHmm}", DateTime.Now) + "-" + colnumber;
                     sb.Append("<head>\r\n");
                     sb.Append("<title>" + filename + "</title>\r\n");
                     // prevent print buttons when printing
@@ -1022,9 +1021,8 @@ namespace WinPOS.Views
                     sb.Append("<!-- my company logo -->\r\n");
                     try
                     {
-                        StorageFile file3 = await assetspace.GetFileAsync("logo.png");
-                        StorageFile file = file3;
-                        sb.Append("<img src=\"file:///" + file.Path.ToString() + "\">\r\n");
+                        StorageFile file = await assetspace.GetFileAsync("logo.png");
+                        sb.Append("<img src=\"file:///" + file.Path + "\">\r\n");
                     }
                     catch
                     {
@@ -1039,15 +1037,15 @@ namespace WinPOS.Views
                     sb.Append("<tr><td class=\"colA4\">"+"Α.Φ.Μ.: " + WebUtility.HtmlEncode(ParamInfo.CmpAfm) + "</td></tr>\r\n");
                     if (ParamInfo.CmpTelefon != "")
                     {
-                        autostr1 = "Τηλ.: " + ParamInfo.CmpTelefon;
+                        phoneFax = "Τηλ.: " + ParamInfo.CmpTelefon;
                     }
-                    if (autostr1 != "" && ParamInfo.CmpFax != "")
+                    if (phoneFax != "" && ParamInfo.CmpFax != "")
                     {
-                        autostr1 = autostr1 + "    Fax: " + ParamInfo.CmpFax;
+                        phoneFax = phoneFax + "    Fax: " + ParamInfo.CmpFax;
                     }
-                    if (autostr1 != "")
+                    if (phoneFax != "")
                     {
-                        sb.Append("<tr><td class=\"colA4\">" + WebUtility.HtmlEncode(autostr1) + "</td></tr>\r\n");
+                        sb.Append("<tr><td class=\"colA4\">" + WebUtility.HtmlEncode(phoneFax) + "</td></tr>\r\n");
                     }
                     sb.Append("</table>\r\n");
                     
@@ -1111,10 +1109,9 @@ namespace WinPOS.Views
 
                     StorageFolder folder = ApplicationData.Current.LocalFolder;
                     StorageFile storageFile = await folder.CreateFileAsync("Collection.html", CreationCollisionOption.ReplaceExisting);
-                    StorageFile static1 = (StorageFile)storageFile;
-                    await FileIO.WriteTextAsync(static1, sb.ToString());
+                    await FileIO.WriteTextAsync(storageFile, sb.ToString());
                     
-                    await Launcher.LaunchFileAsync(static1);
+                    await Launcher.LaunchFileAsync(storageFile);
                 }
             }
         }

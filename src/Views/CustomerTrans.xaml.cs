@@ -76,7 +76,7 @@ namespace WinPOS.Views
 
         private void timer_Tick(object sender, object e)
         {
-            this.curdate.Text = App.dateFormater.Format(DateTime.Now).ToString() + "   " + App.timeFormater.Format(DateTime.Now).ToString();
+            this.curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)

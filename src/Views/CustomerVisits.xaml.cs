@@ -73,7 +73,7 @@ namespace WinPOS.Views
 
         void timer_Tick(object sender, object e)
         {
-            curdate.Text = App.dateFormater.Format(DateTime.Now).ToString() + "   " + App.timeFormater.Format(DateTime.Now).ToString();
+            curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
@@ -350,13 +350,10 @@ namespace WinPOS.Views
         private async void EndVisit_Click(object sender, RoutedEventArgs e)
         {
             // Βρες το Visit και υλοποίησε το End της Επίσκεψης..
-            Button EndVis = (Button)(sender);
+            Button EndVis = (Button)sender;
             int vis_autonumber = Convert.ToInt32(EndVis.Tag.ToString());
 
-            this.MyVisit = this.visitsList.First(delegate(CUSVIS p)
-            {
-                return p.VisAutonumber == vis_autonumber;
-            });
+            this.MyVisit = this.visitsList.First(p => p.VisAutonumber == vis_autonumber);
             if (this.MyVisit != null)
             {
                 if (this.VisCommentsPopup.IsOpen == true)
@@ -426,8 +423,7 @@ namespace WinPOS.Views
                 this.VisCommentsPopup.IsOpen = false;
             }
 
-            string IcSearch = string.Empty;
-            IcSearch = this.IC.InternetConnectionCheck();
+            string IcSearch = this.IC.InternetConnectionCheck();
 
             if (IcSearch != "ok")
             {
@@ -436,11 +432,9 @@ namespace WinPOS.Views
             }
             else
             {
-                string res = string.Empty;
-
                 // Read the Roaming Settings..
-                Windows.Storage.ApplicationDataContainer localSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
-                if (!localSettings.Values.ContainsKey("Url") || !localSettings.Values.ContainsKey("UserId") || !ApplicationData.Current.LocalSettings.Values.ContainsKey("Password"))
+                Windows.Storage.ApplicationDataContainer roamingSettings = Windows.Storage.ApplicationData.Current.RoamingSettings;
+                if (!roamingSettings.Values.ContainsKey("Url") || !roamingSettings.Values.ContainsKey("UserId") || !ApplicationData.Current.LocalSettings.Values.ContainsKey("Password"))
                 {
                     MessageDialog msgbox = new MessageDialog("Η Αποστολή απέτυχε. Ο Χρήστης έχει αποσυνδεθεί, πρέπει να εισάγετε πάλι Χρήστη και Κωδικό ...");
                     await msgbox.ShowAsync();
@@ -454,14 +448,11 @@ namespace WinPOS.Views
                 Regex regex = new Regex(@"\\u([0-9A-Fa-f]{4})");
 
                 // Παρέλαβε το καθάριο visAutonumber από το object tag..
-                Button EndVis = (Button)(sender);
+                Button EndVis = (Button)sender;
                 int vis_autonumber = Convert.ToInt32(EndVis.Tag.ToString());
 
                 // Βρες το συγκεκριμένο Visit..
-                CUSVIS SendVisit = this.visitsList.First(delegate(CUSVIS p)
-                {
-                    return p.VisAutonumber == vis_autonumber;
-                });
+                CUSVIS SendVisit = this.visitsList.First(p => p.VisAutonumber == vis_autonumber);
                 if (SendVisit == null)
                 {
                     MessageDialog msgbox = new MessageDialog("Η Αποστολή απέτυχε. Πιθανόν η τρέχουσα Επίσκεψη έχει διαγραφεί ...");
@@ -469,7 +460,7 @@ namespace WinPOS.Views
                     return;
                 }
 
-                // 3. Πρέπει το υπό εξέταση Visit να ανήκει ΜΟΝΟ σε Ενεργό Πελάτη..
+                // Πρέπει το υπό εξέταση Visit να ανήκει ΜΟΝΟ σε Ενεργό Πελάτη..
                 this.CustomerInfo = this.customersVM.GetCustomer(SendVisit.CusCode);
                 if (this.CustomerInfo.IsActive != "1")
                 {
@@ -489,13 +480,12 @@ namespace WinPOS.Views
                                      "\"VisRefNo\": \"" + SendVisit.VisAutonumber.ToString().Trim() + "\"," +
                                      "\"VisVisit\": \"\"}";
 
-                string url = "http://" + localSettings.Values["Url"].ToString() + "sendvisits.php";
-                string postData = "login=" + Uri.EscapeDataString(localSettings.Values["UserId"].ToString()) +
+                string url = "http://" + roamingSettings.Values["Url"].ToString() + "sendvisits.php";
+                string postData = "login=" + Uri.EscapeDataString(roamingSettings.Values["UserId"].ToString()) +
                                   "&password=" + Uri.EscapeDataString(ApplicationData.Current.LocalSettings.Values["Password"].ToString()) +
                                   "&jathr=" + Uri.EscapeDataString(jathrData);
 
-                res = await wc.HttpRequestSend(url, postData);
-                string jsonString = res;
+                string jsonString = await wc.HttpRequestSend(url, postData);
 
                 if (jsonString.Trim() == "[]")
                 {

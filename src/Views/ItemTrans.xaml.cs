@@ -55,7 +55,7 @@ namespace WinPOS.Views
 
         void timer_Tick(object sender, object e)
         {
-            this.curdate.Text = App.dateFormater.Format(DateTime.Now).ToString() + "   " + App.timeFormater.Format(DateTime.Now).ToString();
+            this.curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
@@ -79,11 +79,11 @@ namespace WinPOS.Views
             // The parameter is expected as "customerCode^itemCode"; only the first two
             // '^'-separated parts are used, and a missing part leaves that code at its previous
             // value. A null parameter throws here.
-            string[] x1 = custcode.Split('^');
-            foreach (string y in x1)
+            string[] parts = custcode.Split('^');
+            foreach (string part in parts)
             {
-                if (i == 0) cusCode = y;
-                if (i == 1) iteCode = y;
+                if (i == 0) cusCode = part;
+                if (i == 1) iteCode = part;
                 i = i + 1;
             }
             CustomerInfo = customersVM.GetCustomer(cusCode);

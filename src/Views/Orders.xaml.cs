@@ -151,7 +151,7 @@ namespace WinPOS.Views
 
         private void timer_Tick(object sender, object e)
         {
-            curdate.Text = App.dateFormater.Format(DateTime.Now).ToString() + "   " + App.timeFormater.Format(DateTime.Now).ToString();
+            curdate.Text = App.dateFormater.Format(DateTime.Now) + "   " + App.timeFormater.Format(DateTime.Now);
         }
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
@@ -761,9 +761,7 @@ namespace WinPOS.Views
             if (OrdSortPopup.IsOpen) { OrdSortPopup.IsOpen = false; }
             if (CustInfoPopup.IsOpen) { CustInfoPopup.IsOpen = false; }
 
-            string Status;
-            Status = string.Empty;
-            Status = IC.InternetConnectionCheck();
+            string Status = IC.InternetConnectionCheck();
             if (Status != "ok")
             {
                 var messageDialog = new MessageDialog(Status);
@@ -782,12 +780,11 @@ namespace WinPOS.Views
             var jsonClient = new JsonWebClient();
             var jsonDeserializer = new JsonDeserialization();
             var regex = new System.Text.RegularExpressions.Regex(@"\\u([0-9A-Fa-f]{4})");
-            string newOrderNumber;
-            newOrderNumber = "";
+            string newOrderNumber = "";
 
             var item = (Button)sender;
             Grid CurPane = (Grid)item.Parent;
-            TextBox X_Ordnumber = (TextBox)CurPane.FindName("ordnumber");
+            TextBox ordnumber = (TextBox)CurPane.FindName("ordnumber");
 
             // This are called from OrderCustomers List View
             int thrAutonumber = Convert.ToInt32(item.Tag.ToString());
@@ -805,20 +802,14 @@ namespace WinPOS.Views
                 await errDialog.ShowAsync();
                 return;
             }
-            string thisord_placeid;
-            string thisord_warnings;
-            thisord_placeid = "";
-            thisord_warnings = "";
+            string thisord_placeid = "";
+            string thisord_warnings = "";
             if (thisord.ThrCusTrigCode != null) { thisord_placeid = (thisord.ThrCusTrigCode).Trim(); }
             if (thisord.ThrRemark != null) { thisord_warnings = (thisord.ThrRemark).Trim(); }
-            string header;
-            header = "{\"ThrDeliveryDate\": \"" + (thisord.ThrDeliveryDate).Trim() + "\",\"ThrEkptosi\": \"" + ((thisord.ThrEkptosi).ToString()).Replace(",", ".") + "\",\"ThrPrsCode\": \"" + (thisord.ThrPrsCode).Trim() + "\",\"ThrCusTrigCode\": \"" + thisord_placeid + "\",\"ThrDate\": \"" + (thisord.ThrDate).Trim() + "\",\"ThrRemark\": \"" + (((thisord_warnings.Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ')).Replace("\"", "`") + "\",\"ThrKAjia\": \"" + ((thisord.ThrKAjia).ToString()).Replace(",", ".") + "\",\"ThrCusCode\": \"" + (thisord.ThrCusCode).Trim() + "\",\"ThrTpl\": \"" + (thisord.ThrTPl).Trim() + "\",\"ThrItems\": [";
-            string item_str;
-            int items_no;
-            string items_noActive;
-            item_str = "";
-            items_no = 0;
-            items_noActive = "";
+            string header = "{\"ThrDeliveryDate\": \"" + (thisord.ThrDeliveryDate).Trim() + "\",\"ThrEkptosi\": \"" + ((thisord.ThrEkptosi).ToString()).Replace(",", ".") + "\",\"ThrPrsCode\": \"" + (thisord.ThrPrsCode).Trim() + "\",\"ThrCusTrigCode\": \"" + thisord_placeid + "\",\"ThrDate\": \"" + (thisord.ThrDate).Trim() + "\",\"ThrRemark\": \"" + (((thisord_warnings.Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ')).Replace("\"", "`") + "\",\"ThrKAjia\": \"" + ((thisord.ThrKAjia).ToString()).Replace(",", ".") + "\",\"ThrCusCode\": \"" + (thisord.ThrCusCode).Trim() + "\",\"ThrTpl\": \"" + (thisord.ThrTPl).Trim() + "\",\"ThrItems\": [";
+            string item_str = "";
+            int items_no = 0;
+            string items_noActive = "";
             // This are called from OrderItems List View
             List<ATLI> thisord_lines = orderitemsVM.GetOrderItemsByOrd(thrAutonumber);
             if (thisord_lines.Count == 0)
@@ -827,8 +818,7 @@ namespace WinPOS.Views
                 await errDialog.ShowAsync();
                 return;
             }
-            bool thisord_zeroItems;
-            thisord_zeroItems = false;
+            bool thisord_zeroItems = false;
             for (int i = 0; i < thisord_lines.Count; i++)
             {
                 ItemInfo = itemsVM.GetItemInfo(thisord_lines[i].TliIteCode);
@@ -842,10 +832,8 @@ namespace WinPOS.Views
                 if (i == 0) { item_str = "{"; } else { item_str = ",{"; }
                 header = header + item_str + "\"TliEkptosi\": \"" + ((thisord_lines[i].TliEkptosi).ToString()).Replace(",", ".") + "\",\"TliEkptosiPerCent\": \"" + ((thisord_lines[i].TliEkptosiPerCent).ToString()).Replace(",", ".") + "\",\"TliKAjia\": \"" + ((thisord_lines[i].TliKAjia).ToString()).Replace(",", ".") + "\",\"TliPosotitaB\": \"" + ((thisord_lines[i].TliPosotitaB).ToString()).Replace(",", ".") + "\",\"TliEkptosiPerCent2\": \"" + ((thisord_lines[i].TliEkptosi2).ToString()).Replace(",", ".") + "\",\"TliIteCode\": \"" + (thisord_lines[i].TliIteCode).Trim() + "\",\"TliPosotitaA\": \"" + ((thisord_lines[i].TliPosotitaA).ToString()).Replace(",", ".") + "\",\"TliAjia\": \"" + ((thisord_lines[i].TliAjia).ToString()).Replace(",", ".") + "\",\"TliPrice\": \"" + ((thisord_lines[i].TliPrice).ToString()).Replace(",", ".") + "\",\"DiscPoso\": \"" + ((thisord_lines[i].TliPosotitaFreeA).ToString()).Replace(",", ".") + "\",\"DiscPoso2\": \"" + ((thisord_lines[i].TliPosotitaFreeB).ToString()).Replace(",", ".") + "\",\"LineRemark\": \"" + ((((((thisord_lines[i].TliLineRemark ?? "").Replace("&", " ")).Replace("\\", "/")).Replace(System.Environment.NewLine, " ").Replace('\r', ' ').Replace('\n', ' ')).Replace("\"", "`"))) + "\"}";
             }
-            string footer;
-            footer = "],\"ThrSynolo\": \"" + ((thisord.ThrSynolo).ToString()).Replace(",", ".") + "\",\"ThrTime\": \"" + (thisord.ThrTime).Trim() + "\",\"ThrParag\": \"\"}";
-            string OrderString;
-            OrderString = header + footer;
+            string footer = "],\"ThrSynolo\": \"" + ((thisord.ThrSynolo).ToString()).Replace(",", ".") + "\",\"ThrTime\": \"" + (thisord.ThrTime).Trim() + "\",\"ThrParag\": \"\"}";
+            string OrderString = header + footer;
             // KAPOIO EIDOS DEN EINAI ENERGO
             if (items_noActive != "")
             {
@@ -861,18 +849,13 @@ namespace WinPOS.Views
                 return;
             }
 
-            string orderCreateURI;
-            orderCreateURI = "http://" + roamingSettings.Values["Url"].ToString() + "sendorders.php";
+            string orderCreateURI = "http://" + roamingSettings.Values["Url"].ToString() + "sendorders.php";
 
-            string orderCreatePostData;
-            orderCreatePostData = "login=" + Uri.EscapeDataString(roamingSettings.Values["UserId"].ToString()) +
+            string orderCreatePostData = "login=" + Uri.EscapeDataString(roamingSettings.Values["UserId"].ToString()) +
                                   "&password=" + Uri.EscapeDataString(ApplicationData.Current.LocalSettings.Values["Password"].ToString()) +
                                   "&jathr=" + Uri.EscapeDataString(OrderString);
 
-            var ResultData = await jsonClient.HttpRequestSend(orderCreateURI, orderCreatePostData);
-
-            string jsondataCleared;
-            jsondataCleared = ResultData;
+            string jsondataCleared = await jsonClient.HttpRequestSend(orderCreateURI, orderCreatePostData);
             if (jsondataCleared.Trim() == "[]")
             {
                 var errDialog = new MessageDialog("Η Αποστολή απέτυχε ...\n" + jsondataCleared);
@@ -885,7 +868,7 @@ namespace WinPOS.Views
                 {
                     jsondataCleared = regex.Replace(jsondataCleared, match => ((char)Int32.Parse(match.Value.Substring(2), System.Globalization.NumberStyles.HexNumber)).ToString());
                     newOrderNumber = (jsondataCleared.Substring(13, jsondataCleared.Length - 16)).Replace("\\", "");
-                    X_Ordnumber.Text = newOrderNumber;
+                    ordnumber.Text = newOrderNumber;
                     thisord.ThrOrderNo = newOrderNumber;
                     ordersVM.UpdateOrderNo(thrAutonumber, newOrderNumber);
                     item.Visibility = Visibility.Collapsed;

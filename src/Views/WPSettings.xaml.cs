@@ -166,13 +166,11 @@ namespace WinPOS.Views
 
         private void WPSListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int selIndex;
             String setcode;
 
             if (this.SyncLogPopup.IsOpen)
                 SyncLogPopup.IsOpen = false;
             this.wps = this.WPSettingsListView.SelectedItem;
-            selIndex = this.WPSettingsListView.SelectedIndex;
             if (this.wps == null)
             {
                 foreach (object wps in e.RemovedItems)
