@@ -35,38 +35,14 @@ namespace WinPOS.Views
 {
     public sealed partial class CustomerItems : Page
     {
-        private ObjectPool<CustomersVM> cusOP = new ObjectPool<CustomersVM>
-        (
-            new Func<CustomersVM>(() => { return new CustomersVM(); })
-        );
-        private ObjectPool<OrdersVM> ordOP = new ObjectPool<OrdersVM>
-        (
-            new Func<OrdersVM>(() => { return new OrdersVM(); })
-        );
-        private ObjectPool<ItemsVM> iteOP = new ObjectPool<ItemsVM>
-        (
-            new Func<ItemsVM>(() => { return new ItemsVM(); })
-        );
-        private ObjectPool<OrderItemsVM> ordiOP = new ObjectPool<OrderItemsVM>
-        (
-            new Func<OrderItemsVM>(() => { return new OrderItemsVM(); })
-        );
-        private ObjectPool<CategItemsVM> catiOP = new ObjectPool<CategItemsVM>
-        (
-            new Func<CategItemsVM>(() => { return new CategItemsVM(); })
-        );
-        private ObjectPool<SortingModel> sortOP = new ObjectPool<SortingModel>
-        (
-            new Func<SortingModel>(() => { return new SortingModel(); })
-        );
-        private ObjectPool<DispatcherTimer> InputTM = new ObjectPool<DispatcherTimer>
-        (
-            new Func<DispatcherTimer>(() => { return new DispatcherTimer(); })
-        );
-        private ObjectPool<WPSettingsVM> wpsOP = new ObjectPool<WPSettingsVM>
-        (
-            new Func<WPSettingsVM>(() => { return new WPSettingsVM(); })
-        );
+        private ObjectPool<CustomersVM> cusOP = new ObjectPool<CustomersVM>(() => { return new CustomersVM(); });
+        private ObjectPool<OrdersVM> ordOP = new ObjectPool<OrdersVM>(() => { return new OrdersVM(); });
+        private ObjectPool<ItemsVM> iteOP = new ObjectPool<ItemsVM>(() => { return new ItemsVM(); });
+        private ObjectPool<OrderItemsVM> ordiOP = new ObjectPool<OrderItemsVM>(() => { return new OrderItemsVM(); });
+        private ObjectPool<CategItemsVM> catiOP = new ObjectPool<CategItemsVM>(() => { return new CategItemsVM(); });
+        private ObjectPool<SortingModel> sortOP = new ObjectPool<SortingModel>(() => { return new SortingModel(); });
+        private ObjectPool<DispatcherTimer> InputTM = new ObjectPool<DispatcherTimer>(() => { return new DispatcherTimer(); });
+        private ObjectPool<WPSettingsVM> wpsOP = new ObjectPool<WPSettingsVM>(() => { return new WPSettingsVM(); });
 
         private CustomersVM customersVM;
         private OrdersVM ordersVM;
@@ -118,7 +94,7 @@ namespace WinPOS.Views
 
         private void timer_Tick(object sender, object e)
         {
-            curdate.Text = App.timeFormater.Format(DateTime.Now).ToString();
+            curdate.Text = App.timeFormater.Format(DateTime.Now);
         }
 
         private void InputTimer_Tick(object sender, object e)
@@ -487,31 +463,31 @@ namespace WinPOS.Views
                 CategItemsPopupBorder.Height = Window.Current.Bounds.Height - 185;
             }
 
-            bool flag = false;
-            bool flag2 = false;
+            bool sortpopup = false;
+            bool remarkspopup = false;
 
             if (ItemsSortPopup.IsOpen == true)
             {
                 ItemsSortPopup.IsOpen = false;
-                flag = true;
+                sortpopup = true;
             }
 
             if (OrdRemarksPopup.IsOpen == true)
             {
                 OrdRemarksPopup.IsOpen = false;
-                flag2 = true;
+                remarkspopup = true;
             }
 
             // The visual state names must match the orientation strings "Landscape" and "Portrait"
             // as produced by ToString.
             VisualStateManager.GoToState(this, ori, false);
 
-            if ((flag == true) && (!ItemsSortPopup.IsOpen))
+            if ((sortpopup == true) && (!ItemsSortPopup.IsOpen))
             {
                 ItemsSortPopup.IsOpen = true;
             }
 
-            if ((flag2 == true) && (!OrdRemarksPopup.IsOpen))
+            if ((remarkspopup == true) && (!OrdRemarksPopup.IsOpen))
             {
                 OrdRemarksPopup.IsOpen = true;
             }

@@ -93,7 +93,7 @@ namespace WinPOS.Views
 
         void timer_Tick(object sender, object e)
         {
-            this.curdate.Text = App.timeFormater.Format(DateTime.Now).ToString();
+            this.curdate.Text = App.timeFormater.Format(DateTime.Now);
         }
 
         void InputTimer_Tick(object sender, object e)
@@ -359,25 +359,25 @@ namespace WinPOS.Views
                 CategItemsPopupBorder.Height = Window.Current.Bounds.Height- 35-150;
             }
 
-            Boolean b1 = false;
-            Boolean b2 = false;
+            Boolean sortpopup = false;
+            Boolean remarkspopup = false;
             // Popups are closed before the visual state changes and reopened afterward, so they
             // are laid out again for the new orientation.
             if (ItemsSortPopup.IsOpen)
             {
                 ItemsSortPopup.IsOpen = false;
-                b1 = true;
+                sortpopup = true;
             }
             if (OrdRemarksPopup.IsOpen)
             {
                 OrdRemarksPopup.IsOpen = false;
-                b2 = true;
+                remarkspopup = true;
             }
             // The orientation name, "Landscape" or "Portrait", doubles as the visual state name,
             // so the XAML states must use exactly those names.
             VisualStateManager.GoToState(this, ova, false);
-            if (b1 == true && ItemsSortPopup.IsOpen == false) { ItemsSortPopup.IsOpen = true; }
-            if (b2 == true && OrdRemarksPopup.IsOpen == false) { OrdRemarksPopup.IsOpen = true; }
+            if (sortpopup == true && ItemsSortPopup.IsOpen == false) { ItemsSortPopup.IsOpen = true; }
+            if (remarkspopup == true && OrdRemarksPopup.IsOpen == false) { OrdRemarksPopup.IsOpen = true; }
         }
 
         private void ItemSearchBox_QueryChanged(SearchBox sender, SearchBoxQueryChangedEventArgs args)

@@ -32,12 +32,12 @@ namespace WinPOS.Views
         /// </summary>
         private void ItemSearch_DoubleTapped(object sender, Windows.UI.Xaml.Input.DoubleTappedRoutedEventArgs e)
         {
-            var temp = (SearchBox)this.FindName("ItemSearch");
+            var itmSearch = (SearchBox)this.FindName("ItemSearch");
             // The query is only written when it is not already empty, so no needless change is
             // raised on the box.
-            if (temp.QueryText != "")
+            if (itmSearch.QueryText != "")
             {
-                temp.QueryText = "";
+                itmSearch.QueryText = "";
             }
             // prevLen is reset together with the query text, so it matches the now-empty search,
             // and the whole category or full list is shown again.
@@ -74,10 +74,10 @@ namespace WinPOS.Views
 
         private void ClearSearchBox_Click(object sender, RoutedEventArgs e)
         {
-            var temp = (SearchBox)this.FindName("ItemSearch");
-            if (temp.QueryText != "")
+            var itmSearch = (SearchBox)this.FindName("ItemSearch");
+            if (itmSearch.QueryText != "")
             {
-                temp.QueryText = "";
+                itmSearch.QueryText = "";
             }
             prevLen = 0;
             itemsList = itemsListCtg != null ? itemsListCtg : itemsListAll;
@@ -107,7 +107,7 @@ namespace WinPOS.Views
             }
             ItemsListView.ItemsSource = itemsList;
             // Focus goes back to the search box so typing can resume straight away.
-            temp.Focus(FocusState.Keyboard);
+            itmSearch.Focus(FocusState.Keyboard);
         }
 
         private void SortItemList_Click(object sender, RoutedEventArgs e)
@@ -150,10 +150,10 @@ namespace WinPOS.Views
             {
                 ItemsSortPopup.IsOpen = false;
             }
-            var temp = (Button)sender;
+            var btn = (Button)sender;
             // The tag picks the sort key: "1" is description, "2" is code, "3" is history.
             // Ascending sorts store the same number in App.sortItems.
-            string tag = temp.Tag.ToString();
+            string tag = btn.Tag.ToString();
             if (tag == "1")
             {
                 itemsList = itemsList.OrderBy(c => c.StpIteDescription).ToList();
@@ -177,11 +177,11 @@ namespace WinPOS.Views
             {
                 ItemsSortPopup.IsOpen = false;
             }
-            var temp = (Button)sender;
+            var btn = (Button)sender;
             // The same tags as the ascending buttons, but the stored code is the tag plus 3: "4"
             // is description, "5" is code, "6" is history, all descending. Every handler that
             // re-sorts depends on this mapping.
-            string tag = temp.Tag.ToString();
+            string tag = btn.Tag.ToString();
             if (tag == "1")
             {
                 itemsList = itemsList.OrderByDescending(c => c.StpIteDescription).ToList();
@@ -235,9 +235,9 @@ namespace WinPOS.Views
 
                                 if (list != null && list.Count > 0)
                                 {
-                                    var temp = FindChild<TextBox>(list[0], "unitsA");
-                                    grid = (Grid)temp.Parent;
-                                    string iteCode = temp.Tag.ToString();
+                                    var tva = FindChild<TextBox>(list[0], "unitsA");
+                                    grid = (Grid)tva.Parent;
+                                    string iteCode = tva.Tag.ToString();
                                     // First throws if no item carries this code, so every row tag
                                     // must match a code in itemsList.
                                     var item = itemsList.First(p => p.StpIteCode == iteCode);
@@ -245,27 +245,27 @@ namespace WinPOS.Views
 
                                     if (grid != null && item != null)
                                     {
-                                        temp.Text = item.StpYpoloipoA.ToString();
+                                        tva.Text = item.StpYpoloipoA.ToString();
                                         if (item.StpYpoloipoA > 0)
                                         {
-                                            temp.Foreground = new SolidColorBrush(Colors.Green);
+                                            tva.Foreground = new SolidColorBrush(Colors.Green);
                                         }
                                         else
                                         {
-                                            temp.Foreground = new SolidColorBrush(Colors.Red);
+                                            tva.Foreground = new SolidColorBrush(Colors.Red);
                                         }
-                                        temp.FontWeight = FontWeights.Bold;
-                                        var temp1 = (TextBox)grid.FindName("unitsB");
-                                        temp1.Text = item.StpYpoloipoB.ToString();
+                                        tva.FontWeight = FontWeights.Bold;
+                                        var tvb = (TextBox)grid.FindName("unitsB");
+                                        tvb.Text = item.StpYpoloipoB.ToString();
                                         if (item.StpYpoloipoB > 0)
                                         {
-                                            temp1.Foreground = new SolidColorBrush(Colors.Green);
+                                            tvb.Foreground = new SolidColorBrush(Colors.Green);
                                         }
                                         else
                                         {
-                                            temp1.Foreground = new SolidColorBrush(Colors.Red);
+                                            tvb.Foreground = new SolidColorBrush(Colors.Red);
                                         }
-                                        temp1.FontWeight = FontWeights.Bold;
+                                        tvb.FontWeight = FontWeights.Bold;
                                     }
                                 }
                 }
@@ -280,9 +280,9 @@ namespace WinPOS.Views
 
                                 if (list != null && list.Count > 0)
                                 {
-                                    var temp = FindChild<TextBox>(list[0], "unitsA");
-                                    grid = (Grid)temp.Parent;
-                                    string iteCode = temp.Tag.ToString();
+                                    var tva = FindChild<TextBox>(list[0], "unitsA");
+                                    grid = (Grid)tva.Parent;
+                                    string iteCode = tva.Tag.ToString();
                                     var item = itemsList.First(p => p.StpIteCode == iteCode);              
 
                                     if (grid != null && item != null)
@@ -291,25 +291,25 @@ namespace WinPOS.Views
                                         // "0".
                                         if (item.UnitsA == 0)
                                         {
-                                            temp.Text = "";
+                                            tva.Text = "";
                                         }
                                         else
                                         {
-                                            temp.Text = item.UnitsA.ToString();
+                                            tva.Text = item.UnitsA.ToString();
                                         }
-                                        temp.Foreground = new SolidColorBrush(Colors.Blue);
-                                        temp.FontWeight = FontWeights.Normal;
-                                        var temp1 = (TextBox)grid.FindName("unitsB");
+                                        tva.Foreground = new SolidColorBrush(Colors.Blue);
+                                        tva.FontWeight = FontWeights.Normal;
+                                        var tvb = (TextBox)grid.FindName("unitsB");
                                         if (item.UnitsB == 0)
                                         {
-                                            temp1.Text = "";
+                                            tvb.Text = "";
                                         }
                                         else
                                         {
-                                            temp1.Text = item.UnitsB.ToString();
+                                            tvb.Text = item.UnitsB.ToString();
                                         }
-                                        temp1.Foreground = new SolidColorBrush(Colors.Blue);
-                                        temp1.FontWeight = FontWeights.Normal;
+                                        tvb.Foreground = new SolidColorBrush(Colors.Blue);
+                                        tvb.FontWeight = FontWeights.Normal;
                                     }
                                 }
                 }
@@ -383,15 +383,15 @@ namespace WinPOS.Views
         /// </summary>
         private void ShowAllCats_Click(object sender, RoutedEventArgs e)
         {
-            var temp = (SearchBox)this.FindName("ItemSearch");
-            if (temp.QueryText != "")
+            var itmSearch = (SearchBox)this.FindName("ItemSearch");
+            if (itmSearch.QueryText != "")
             {
-                temp.QueryText = "";
+                itmSearch.QueryText = "";
             }
-            var temp1 = (SearchBox)this.FindName("CitSearch");
-            if (temp1.QueryText != "")
+            var citSearch = (SearchBox)this.FindName("CitSearch");
+            if (citSearch.QueryText != "")
             {
-                temp1.QueryText = "";
+                citSearch.QueryText = "";
             }
             prevLen = 0;
             RefreshCategItemsView();
@@ -435,15 +435,15 @@ namespace WinPOS.Views
         /// </summary>
         private void CategItemsExitClicked(object sender, RoutedEventArgs e)
         {
-            var temp = (SearchBox)this.FindName("ItemSearch");
-            if (temp.QueryText != "")
+            var itmSearch = (SearchBox)this.FindName("ItemSearch");
+            if (itmSearch.QueryText != "")
             {
-                temp.QueryText = "";
+                itmSearch.QueryText = "";
             }
-            var temp1 = (SearchBox)this.FindName("CitSearch");
-            if (temp1.QueryText != "")
+            var citSearch = (SearchBox)this.FindName("CitSearch");
+            if (citSearch.QueryText != "")
             {
-                temp1.QueryText = "";
+                citSearch.QueryText = "";
             }
             prevLen = 0;
             RefreshCategItemsView();

@@ -20,22 +20,22 @@ namespace WinPOS.Views {
         /// <summary>
         /// Projection helpers for the item list; the filtered versions return the same fields.
         /// </summary>
-        private static string SelectItemDescription(WinPOS.Models.ASTP c) {
+        private static string SelectItemDescription(ASTP c) {
             return c.StpIteDescription;
         }
-        private static string SelectItemCode(WinPOS.Models.ASTP c) {
+        private static string SelectItemCode(ASTP c) {
             return c.StpIteCode;
         }
-        private static string SelectHistoryVisibility(WinPOS.Models.ASTP c) {
+        private static string SelectHistoryVisibility(ASTP c) {
             return c.HistoryVisibility;
         }
-        private static string SelectFilteredDescription(WinPOS.Models.ASTP c) {
+        private static string SelectFilteredDescription(ASTP c) {
             return c.StpIteDescription;
         }
-        private static string SelectFilteredCode(WinPOS.Models.ASTP c) {
+        private static string SelectFilteredCode(ASTP c) {
             return c.StpIteCode;
         }
-        private static string SelectFilteredHistoryVisibility(WinPOS.Models.ASTP c) {
+        private static string SelectFilteredHistoryVisibility(ASTP c) {
             return c.HistoryVisibility;
         }
 
@@ -46,12 +46,12 @@ namespace WinPOS.Views {
         /// or it throws on a null reference.
         /// </summary>
         private sealed class ItemMatcher {
-            public WinPOS.Models.ASTP listItem;
+            public ASTP listItem;
 
             public ItemMatcher() {
             }
 
-            public bool Matches(WinPOS.Models.ASTP p) {
+            public bool Matches(ASTP p) {
                 // Items are identified by item code alone; two list entries with the same code are
                 // treated as the same item.
                 return p.StpIteCode == this.listItem.StpIteCode;
@@ -62,8 +62,8 @@ namespace WinPOS.Views {
             /// <summary>
             /// Reference to the enclosing matcher; the comparison itself uses only item.
             /// </summary>
-            public CustomerItems.ItemMatcher parent;
-            public WinPOS.Models.ASTP item;
+            public ItemMatcher parent;
+            public ASTP item;
 
             public HistoryMatcher() {
             }
@@ -72,74 +72,62 @@ namespace WinPOS.Views {
             /// Links a history line to an item by comparing history item code with item code, so
             /// history with an item code not on the list matches nothing.
             /// </summary>
-            public bool Matches(WinPOS.Models.ATLI n) {
+            public bool Matches(ATLI n) {
                 return n.TliIteCode == this.item.StpIteCode;
             }
         }
 
         private sealed class QueryChangedFilter {
-            public Windows.UI.Xaml.Controls.SearchBoxQueryChangedEventArgs args;
+            public SearchBoxQueryChangedEventArgs args;
 
             public QueryChangedFilter() {
             }
 
-            public bool Matches(WinPOS.Models.ACIT c) {
+            public bool Matches(ACIT c) {
                 // Each space-separated word of the query must appear somewhere in code followed by
                 // description, so words match in any order and may span the join. Example: "abc
                 // 12" matches code "12" with description "ABC box". Consecutive spaces yield empty
                 // words, which every text contains.
-                return System.Linq.Enumerable.All<string>((System.Collections.Generic.IEnumerable<string>) WinPOS.DataAccessLayer.TextSearch.RemoveTonous(this.args.QueryText, true).Split(new char[]
-                {
-                    ' '
-                }), new System.Func<string, bool>(WinPOS.DataAccessLayer.TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains));
+                return TextSearch.RemoveTonous(this.args.QueryText, true).Split(' ').All(TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains);
             }
         }
 
         private sealed class QuerySubmittedFilter {
-            public Windows.UI.Xaml.Controls.SearchBoxQuerySubmittedEventArgs args;
+            public SearchBoxQuerySubmittedEventArgs args;
 
             public QuerySubmittedFilter() {
             }
 
-            public bool Matches(WinPOS.Models.ACIT c) {
+            public bool Matches(ACIT c) {
                 // Same rule as the query-changed filter; the two must stay identical so typing and
                 // submitting give the same list.
-                return System.Linq.Enumerable.All<string>((System.Collections.Generic.IEnumerable<string>) WinPOS.DataAccessLayer.TextSearch.RemoveTonous(this.args.QueryText, true).Split(new char[]
-                {
-                    ' '
-                }), new System.Func<string, bool>(WinPOS.DataAccessLayer.TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains));
+                return TextSearch.RemoveTonous(this.args.QueryText, true).Split(' ').All(TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains);
             }
         }
 
         private sealed class HistoryQueryChangedFilter {
-            public Windows.UI.Xaml.Controls.SearchBoxQueryChangedEventArgs args;
+            public SearchBoxQueryChangedEventArgs args;
 
             public HistoryQueryChangedFilter() {
             }
 
-            public bool Matches(WinPOS.Models.ACIT c) {
+            public bool Matches(ACIT c) {
                 // Runs on customer items, not history entries, using the same every-word rule as
                 // the main search.
-                return System.Linq.Enumerable.All<string>((System.Collections.Generic.IEnumerable<string>) WinPOS.DataAccessLayer.TextSearch.RemoveTonous(this.args.QueryText, true).Split(new char[]
-                {
-                    ' '
-                }), new System.Func<string, bool>(WinPOS.DataAccessLayer.TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains));
+                return TextSearch.RemoveTonous(this.args.QueryText, true).Split(' ').All(TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains);
             }
         }
 
         private sealed class HistoryQuerySubmittedFilter {
-            public Windows.UI.Xaml.Controls.SearchBoxQuerySubmittedEventArgs args;
+            public SearchBoxQuerySubmittedEventArgs args;
 
             public HistoryQuerySubmittedFilter() {
             }
 
-            public bool Matches(WinPOS.Models.ACIT c) {
+            public bool Matches(ACIT c) {
                 // Must match the history query-changed filter word for word, or submitting would
                 // show a different result from typing.
-                return System.Linq.Enumerable.All<string>((System.Collections.Generic.IEnumerable<string>) WinPOS.DataAccessLayer.TextSearch.RemoveTonous(this.args.QueryText, true).Split(new char[]
-                {
-                    ' '
-                }), new System.Func<string, bool>(WinPOS.DataAccessLayer.TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains));
+                return TextSearch.RemoveTonous(this.args.QueryText, true).Split(' ').All(TextSearch.RemoveTonous(c.CitCode + c.CitDescription, true).Contains);
             }
         }
 
@@ -147,24 +135,24 @@ namespace WinPOS.Views {
         /// Same code-equality rule as ItemMatcher, kept apart for the selection path.
         /// </summary>
         private sealed class SelectedItemMatcher {
-            public WinPOS.Models.ASTP listItem;
+            public ASTP listItem;
 
             public SelectedItemMatcher() {
             }
 
-            public bool Matches(WinPOS.Models.ASTP p) {
+            public bool Matches(ASTP p) {
                 return p.StpIteCode == this.listItem.StpIteCode;
             }
         }
 
         private sealed class SelectedHistoryMatcher {
-            public CustomerItems.SelectedItemMatcher parent;
-            public WinPOS.Models.ASTP item;
+            public SelectedItemMatcher parent;
+            public ASTP item;
 
             public SelectedHistoryMatcher() {
             }
 
-            public bool Matches(WinPOS.Models.ATLI n) {
+            public bool Matches(ATLI n) {
                 return n.TliIteCode == this.item.StpIteCode;
             }
         }
@@ -173,24 +161,24 @@ namespace WinPOS.Views {
         /// Same code-equality rule as ItemMatcher, kept apart for the removal path.
         /// </summary>
         private sealed class RemovedItemMatcher {
-            public WinPOS.Models.ASTP listItem;
+            public ASTP listItem;
 
             public RemovedItemMatcher() {
             }
 
-            public bool Matches(WinPOS.Models.ASTP p) {
+            public bool Matches(ASTP p) {
                 return p.StpIteCode == this.listItem.StpIteCode;
             }
         }
 
         private sealed class RemovedHistoryMatcher {
-            public CustomerItems.RemovedItemMatcher parent;
-            public WinPOS.Models.ASTP item;
+            public RemovedItemMatcher parent;
+            public ASTP item;
 
             public RemovedHistoryMatcher() {
             }
 
-            public bool Matches(WinPOS.Models.ATLI n) {
+            public bool Matches(ATLI n) {
                 return n.TliIteCode == this.item.StpIteCode;
             }
         }

@@ -51,72 +51,72 @@ namespace WinPOS.Views
 
             if (item != null)
             {
-                 var txt4 = (TextBox)g.FindName("unitprice");
+                var unitprice = (TextBox)g.FindName("unitprice");
 
-                var txt8 = (TextBox)g.FindName("unitsA");
-                var txt9 = (TextBox)g.FindName("unitsB");
-                var txt10 = (TextBox)g.FindName("lineremark");
-                var txt11 = (TextBox)g.FindName("qtyfA");
-                var txt12 = (TextBox)g.FindName("qtyfB"); 
-                var txt13 = (TextBox)g.FindName("discA");
-                var txt14 = (TextBox)g.FindName("discB");
-                var txt15 = (TextBox)g.FindName("totalprice");
-                var txt16 = (TextBox)g.FindName("finalprice");
+                var unitsA = (TextBox)g.FindName("unitsA");
+                var unitsB = (TextBox)g.FindName("unitsB");
+                var lineremark = (TextBox)g.FindName("lineremark");
+                var qtyfA = (TextBox)g.FindName("qtyfA");
+                var qtyfB = (TextBox)g.FindName("qtyfB"); 
+                var discA = (TextBox)g.FindName("discA");
+                var discB = (TextBox)g.FindName("discB");
+                var totalprice = (TextBox)g.FindName("totalprice");
+                var finalprice = (TextBox)g.FindName("finalprice");
 
                 // Empty boxes are set to "0" so the Convert.ToDecimal calls below never see an
                 // empty string. Zeros are blanked again near the end, after the values have been
                 // stored.
-                if (txt4.Text == null || txt4.Text == "") 
+                if (unitprice.Text == null || unitprice.Text == "") 
                 {
-                    txt4.Text = "0";
+                    unitprice.Text = "0";
                 }
 
-                if (txt8.Text == null || txt8.Text == "") 
+                if (unitsA.Text == null || unitsA.Text == "") 
                 {
-                    txt8.Text = "0";
+                    unitsA.Text = "0";
                 }
 
-                if (txt9.Text == null || txt9.Text == "")
+                if (unitsB.Text == null || unitsB.Text == "")
                 {
-                    txt9.Text = "0";
+                    unitsB.Text = "0";
                 }
 
-                if (txt11.Text == null || txt11.Text == "") 
+                if (qtyfA.Text == null || qtyfA.Text == "") 
                 {
-                    txt11.Text = "0";
+                    qtyfA.Text = "0";
                 }
 
-                if (txt12.Text == null || txt12.Text == "")
+                if (qtyfB.Text == null || qtyfB.Text == "")
                 {
-                    txt12.Text = "0";
+                    qtyfB.Text = "0";
                 }
 
-                if (txt13.Text == null || txt13.Text == "") 
+                if (discA.Text == null || discA.Text == "") 
                 {
-                    txt13.Text = "0";
+                    discA.Text = "0";
                 }
 
-                if (txt14.Text == null || txt14.Text == "")
+                if (discB.Text == null || discB.Text == "")
                 {
-                    txt14.Text = "0";
+                    discB.Text = "0";
                 }
 
-                if (txt15.Text == null || txt15.Text == "") 
+                if (totalprice.Text == null || totalprice.Text == "") 
                 {
-                    txt15.Text = "0";
+                    totalprice.Text = "0";
                 }
 
-                if (txt16.Text == null || txt16.Text == "") 
+                if (finalprice.Text == null || finalprice.Text == "") 
                 {
-                    txt16.Text = "0";
+                    finalprice.Text = "0";
                 }
 
                 // These are the quantities before the increment. Further down, both being zero
                 // marks the first tap on this row.
                 decimal qtayunit0, qtayunit1;
 
-                qtayunit0 = Convert.ToDecimal(txt8.Text);
-                qtayunit1 = Convert.ToDecimal(txt9.Text);
+                qtayunit0 = Convert.ToDecimal(unitsA.Text);
+                qtayunit1 = Convert.ToDecimal(unitsB.Text);
 
                 // There are two ways to increment. When the unit B factor is greater than 1, unit
                 // B goes up by one and unit A is derived from it. For example, B goes from 2 to 3
@@ -128,42 +128,42 @@ namespace WinPOS.Views
                     // so the call must come first.
                     if (CheckSyntAB(item) == 2) 
                     {
-                        txt9.Text = (qtayunit1 + 1).ToString();
-                        txt8.Text = (Math.Round(Convert.ToDecimal(txt9.Text) * ItemInfo.StpSyntAB, 4)).ToString();
+                        unitsB.Text = (qtayunit1 + 1).ToString();
+                        unitsA.Text = (Math.Round(Convert.ToDecimal(unitsB.Text) * ItemInfo.StpSyntAB, 4)).ToString();
                     }
                     else 
                     {
-                        txt8.Text = ((qtayunit0 + 1)).ToString();
+                        unitsA.Text = ((qtayunit0 + 1)).ToString();
                     }
                 }
                 else if (CheckUnitsAB(item) )
                 {
-                    txt9.Text = (qtayunit1 + 1).ToString();
-                    txt8.Text = (Math.Round(Convert.ToDecimal(txt9.Text) * ItemInfo.StpSyntAB, 4)).ToString();
+                    unitsB.Text = (qtayunit1 + 1).ToString();
+                    unitsA.Text = (Math.Round(Convert.ToDecimal(unitsB.Text) * ItemInfo.StpSyntAB, 4)).ToString();
                 }
                 else {
-                    txt8.Text = ((qtayunit0 + 1)).ToString();
+                    unitsA.Text = ((qtayunit0 + 1)).ToString();
                 }
 
                 // Quantity discounts are looked up only when the table has rows and unit A is
                 // above zero. The lookup uses the new unit A quantity, so a tap that crosses a
                 // quantity threshold can change the price and the discounts.
-                if (qtydiscountsVM.GetQtyDiscountCount() > 0  && Convert.ToDecimal(txt8.Text) > 0)
+                if (qtydiscountsVM.GetQtyDiscountCount() > 0  && Convert.ToDecimal(unitsA.Text) > 0)
                 {
-                    QtyDiscountInfo = qtydiscountsVM.GetQtyDiscount(CustInformation.CusCode, stpIteCode, txt8.Text);
+                    QtyDiscountInfo = qtydiscountsVM.GetQtyDiscount(CustInformation.CusCode, stpIteCode, unitsA.Text);
                     if (QtyDiscountInfo != null)
                     {
                         // A matching quantity discount replaces the unit price as well as the
                         // discounts.
-                        txt4.Text = QtyDiscountInfo.Price.ToString();
+                        unitprice.Text = QtyDiscountInfo.Price.ToString();
                         if (QtyDiscountInfo.Discount != 0)
                         {
-                            txt13.Text = QtyDiscountInfo.Discount.ToString();
-                            txt14.Text = QtyDiscountInfo.Discount2.ToString();
+                            discA.Text = QtyDiscountInfo.Discount.ToString();
+                            discB.Text = QtyDiscountInfo.Discount2.ToString();
                         }
                         else {
-                            txt13.Text = QtyDiscountInfo.Discount2.ToString();
-                            txt14.Text = "0";
+                            discA.Text = QtyDiscountInfo.Discount2.ToString();
+                            discB.Text = "0";
                         }
                     }
                     else 
@@ -171,35 +171,35 @@ namespace WinPOS.Views
                         // With no matching quantity discount, the price and both discounts are
                         // reset from the customer and item, so a price or discount from an earlier
                         // threshold does not stay on the row.
-                        txt4.Text = itemsVM.ResetUnitPrice(stpIteCode, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
-                        txt13.Text = (itemsVM.ResetDiscountA(stpIteCode, CustInformation.CusCode)).ToString();
-                        txt14.Text = (itemsVM.ResetDiscountB(stpIteCode, CustInformation.CusCode)).ToString();
+                        unitprice.Text = itemsVM.ResetUnitPrice(stpIteCode, CustInformation.CusCode, CustInformation.CusTimok, item.StpPriceXond.ToString()).ToString();
+                        discA.Text = (itemsVM.ResetDiscountA(stpIteCode, CustInformation.CusCode)).ToString();
+                        discB.Text = (itemsVM.ResetDiscountB(stpIteCode, CustInformation.CusCode)).ToString();
                     }
                 }
 
                 string percent1 = "0", percent2 = "0";
 
-                if (txt13.Text != "") 
+                if (discA.Text != "") 
                 {
-                    percent1 = txt13.Text;
+                    percent1 = discA.Text;
                 }
 
-                if (txt14.Text != "") 
+                if (discB.Text != "") 
                 {
-                    percent2 = txt14.Text;
+                    percent2 = discB.Text;
                 }
 
                 // Total is unit A times price, rounded to 2 places. For example, 3 × 2.50 = 7.50.
-                txt15.Text = String.Format("{0}", Math.Round(Convert.ToDecimal(txt8.Text) * Convert.ToDecimal(txt4.Text) ,2));
+                totalprice.Text = String.Format("{0}", Math.Round(Convert.ToDecimal(unitsA.Text) * Convert.ToDecimal(unitprice.Text) ,2));
 
                 // The first discount is applied to the total without rounding. For example, 10% of
                 // 7.50 leaves 6.75.
-                String disVal = String.Format("{0}", Convert.ToDecimal(txt15.Text) - (Convert.ToDecimal(txt15.Text) * (Convert.ToDecimal(percent1) / 100)));
+                String disVal = String.Format("{0}", Convert.ToDecimal(totalprice.Text) - (Convert.ToDecimal(totalprice.Text) * (Convert.ToDecimal(percent1) / 100)));
 
                 // The second discount is applied to the result of the first, then rounded. For
                 // example, 5% of 6.75 gives 6.4125, which rounds to 6.41. The two percentages
                 // compound; they are not added.
-                txt16.Text = String.Format("{0}", Math.Round(Convert.ToDecimal(disVal) - (Convert.ToDecimal(disVal) * (Convert.ToDecimal(percent2) / 100)), 2));
+                finalprice.Text = String.Format("{0}", Math.Round(Convert.ToDecimal(disVal) - (Convert.ToDecimal(disVal) * (Convert.ToDecimal(percent2) / 100)), 2));
 
                 bool lineExpanded = false;
 
@@ -207,7 +207,7 @@ namespace WinPOS.Views
                 // positive quantity. Every later tap goes through the update branch below.
                 if (qtayunit0 == 0 && qtayunit1 == 0)
                 {
-                    if (Convert.ToDecimal(txt8.Text) > 0 || Convert.ToDecimal(txt9.Text) > 0) 
+                    if (Convert.ToDecimal(unitsA.Text) > 0 || Convert.ToDecimal(unitsB.Text) > 0) 
                     {
                         lineExpanded = true;
 
@@ -225,85 +225,85 @@ namespace WinPOS.Views
                             }
                         }
 
-                        TextBlock pk = (TextBlock)g.FindName("textBlock_qtyfA");
-                        TextBlock s1 = (TextBlock)g.FindName("textBlock_qtyfB");
-                        TextBlock s2 = (TextBlock)g.FindName("textBlock_discA");
-                        TextBlock s3 = (TextBlock)g.FindName("textBlock_discB");
-                        TextBlock s4 = (TextBlock)g.FindName("textBlock_totalprice");
-                        TextBlock s5 = (TextBlock)g.FindName("textBlock_finalprice");
+                        TextBlock textBlock_qtyfA = (TextBlock)g.FindName("textBlock_qtyfA");
+                        TextBlock textBlock_qtyfB = (TextBlock)g.FindName("textBlock_qtyfB");
+                        TextBlock textBlock_discA = (TextBlock)g.FindName("textBlock_discA");
+                        TextBlock textBlock_discB = (TextBlock)g.FindName("textBlock_discB");
+                        TextBlock textBlock_totalprice = (TextBlock)g.FindName("textBlock_totalprice");
+                        TextBlock textBlock_finalprice = (TextBlock)g.FindName("textBlock_finalprice");
                                                
                         // The detail boxes are shown only if they are currently collapsed.
                         // Free-quantity boxes appear only for a unit whose quantity box is already
                         // visible.
-                        if (txt10.Visibility == Visibility.Collapsed)
+                        if (lineremark.Visibility == Visibility.Collapsed)
                         {
-                            txt10.Visibility = Visibility.Visible;
+                            lineremark.Visibility = Visibility.Visible;
                         }
 
-                        if (txt8.Visibility == Visibility.Visible)
+                        if (unitsA.Visibility == Visibility.Visible)
                         {
-                            if (pk.Visibility == Visibility.Collapsed)
+                            if (textBlock_qtyfA.Visibility == Visibility.Collapsed)
                             {
-                                pk.Visibility = Visibility.Visible;
+                                textBlock_qtyfA.Visibility = Visibility.Visible;
                             }
 
-                            if (txt11.Visibility == Visibility.Collapsed)
+                            if (qtyfA.Visibility == Visibility.Collapsed)
                             {
-                                txt11.Visibility = Visibility.Visible;
-                            }
-                        }
-
-                        if (txt9.Visibility == Visibility.Visible)
-                        {
-                            if (s1.Visibility == Visibility.Collapsed)
-                            {
-                                s1.Visibility = Visibility.Visible;
-                            }
-
-                            if (txt12.Visibility == Visibility.Collapsed)
-                            {
-                                txt12.Visibility = Visibility.Visible;
+                                qtyfA.Visibility = Visibility.Visible;
                             }
                         }
 
-                        if (s2.Visibility == Visibility.Collapsed)
+                        if (unitsB.Visibility == Visibility.Visible)
                         {
-                            s2.Visibility = Visibility.Visible;
+                            if (textBlock_qtyfB.Visibility == Visibility.Collapsed)
+                            {
+                                textBlock_qtyfB.Visibility = Visibility.Visible;
+                            }
+
+                            if (qtyfB.Visibility == Visibility.Collapsed)
+                            {
+                                qtyfB.Visibility = Visibility.Visible;
+                            }
                         }
 
-                        if (txt13.Visibility == Visibility.Collapsed)
+                        if (textBlock_discA.Visibility == Visibility.Collapsed)
                         {
-                            txt13.Visibility = Visibility.Visible;
+                            textBlock_discA.Visibility = Visibility.Visible;
                         }
 
-                        if (s3.Visibility == Visibility.Collapsed)
+                        if (discA.Visibility == Visibility.Collapsed)
                         {
-                            s3.Visibility = Visibility.Visible;
+                            discA.Visibility = Visibility.Visible;
                         }
 
-                        if (txt14.Visibility == Visibility.Collapsed)
+                        if (textBlock_discB.Visibility == Visibility.Collapsed)
                         {
-                            txt14.Visibility = Visibility.Visible;
+                            textBlock_discB.Visibility = Visibility.Visible;
                         }
 
-                        if (s4.Visibility == Visibility.Collapsed)
+                        if (discB.Visibility == Visibility.Collapsed)
                         {
-                            s4.Visibility = Visibility.Visible;
+                            discB.Visibility = Visibility.Visible;
                         }
 
-                        if (txt15.Visibility == Visibility.Collapsed)
+                        if (textBlock_totalprice.Visibility == Visibility.Collapsed)
                         {
-                            txt15.Visibility = Visibility.Visible;
+                            textBlock_totalprice.Visibility = Visibility.Visible;
                         }
 
-                        if (s5.Visibility == Visibility.Collapsed)
+                        if (totalprice.Visibility == Visibility.Collapsed)
                         {
-                            s5.Visibility = Visibility.Visible;
+                            totalprice.Visibility = Visibility.Visible;
                         }
 
-                        if (txt16.Visibility == Visibility.Collapsed)
+                        if (textBlock_finalprice.Visibility == Visibility.Collapsed)
                         {
-                            txt16.Visibility = Visibility.Visible;
+                            textBlock_finalprice.Visibility = Visibility.Visible;
+                        }
+
+                        if (finalprice.Visibility == Visibility.Collapsed)
+                        {
+                            finalprice.Visibility = Visibility.Visible;
                         }
 
                         g.Background = myBrush;
@@ -324,22 +324,22 @@ namespace WinPOS.Views
                             linenewitem.TliPrsSeira = MyOrder.ThrPrsSeira;
                             linenewitem.TliPrsNumber = MyOrder.ThrPrsNumber;
                             linenewitem.TliIteCode = item.StpIteCode;
-                            linenewitem.TliPosotitaA = Convert.ToDecimal(txt8.Text);
-                            linenewitem.TliPrice = Convert.ToDecimal(txt4.Text);
-                            linenewitem.TliAjia = Convert.ToDecimal(txt15.Text);
-                            linenewitem.TliEkptosiPerCent = Convert.ToDecimal(txt13.Text);
+                            linenewitem.TliPosotitaA = Convert.ToDecimal(unitsA.Text);
+                            linenewitem.TliPrice = Convert.ToDecimal(unitprice.Text);
+                            linenewitem.TliAjia = Convert.ToDecimal(totalprice.Text);
+                            linenewitem.TliEkptosiPerCent = Convert.ToDecimal(discA.Text);
                             // The discount amount is total minus final. With the figures above,
                             // 7.50 − 6.41 = 1.09, covering both discounts together.
-                            linenewitem.TliEkptosi = Convert.ToDecimal(txt15.Text) - Convert.ToDecimal(txt16.Text);
-                            linenewitem.TliKAjia = Convert.ToDecimal(txt16.Text);
-                            linenewitem.TliPosotitaB = Convert.ToDecimal(txt9.Text);
+                            linenewitem.TliEkptosi = Convert.ToDecimal(totalprice.Text) - Convert.ToDecimal(finalprice.Text);
+                            linenewitem.TliKAjia = Convert.ToDecimal(finalprice.Text);
+                            linenewitem.TliPosotitaB = Convert.ToDecimal(unitsB.Text);
                             // VAT is taken on the final value. For example, 6.41 at 24% gives
                             // 1.5384, which rounds to 1.54.
-                            linenewitem.TliFpa = Math.Round(Convert.ToDecimal(txt16.Text) * (item.StpVatPerCent / 100), 2);
-                            linenewitem.TliEkptosi2 = Convert.ToDecimal(txt14.Text);
-                            linenewitem.TliLineRemark = txt10.Text;
-                            linenewitem.TliPosotitaFreeA = Convert.ToDecimal(txt11.Text);
-                            linenewitem.TliPosotitaFreeB = Convert.ToDecimal(txt12.Text);
+                            linenewitem.TliFpa = Math.Round(Convert.ToDecimal(finalprice.Text) * (item.StpVatPerCent / 100), 2);
+                            linenewitem.TliEkptosi2 = Convert.ToDecimal(discB.Text);
+                            linenewitem.TliLineRemark = lineremark.Text;
+                            linenewitem.TliPosotitaFreeA = Convert.ToDecimal(qtyfA.Text);
+                            linenewitem.TliPosotitaFreeB = Convert.ToDecimal(qtyfB.Text);
                             linenewitem.TliIsDeleted = null;
                             linenewitem.TliYpoloipoA = item.StpYpoloipoA;
                             linenewitem.TliYpoloipoB = item.StpYpoloipoB;
@@ -374,18 +374,18 @@ namespace WinPOS.Views
                     if (linenewitem != null)
                     {
                         linenewitem.TliIteCode = item.StpIteCode;
-                        linenewitem.TliPrice = Convert.ToDecimal(txt4.Text);
-                        linenewitem.TliPosotitaA = Convert.ToDecimal(txt8.Text);
-                        linenewitem.TliPosotitaB = Convert.ToDecimal(txt9.Text);
-                        linenewitem.TliAjia = Convert.ToDecimal(txt15.Text);
-                        linenewitem.TliEkptosiPerCent = Convert.ToDecimal(txt13.Text);
-                        linenewitem.TliEkptosi = Convert.ToDecimal(txt15.Text) - Convert.ToDecimal(txt16.Text);
-                        linenewitem.TliEkptosi2 = Convert.ToDecimal(txt14.Text);
-                        linenewitem.TliKAjia = Convert.ToDecimal(txt16.Text);
-                        linenewitem.TliFpa = Math.Round(Convert.ToDecimal(txt16.Text) * (item.StpVatPerCent / 100), 2);
-                        linenewitem.TliLineRemark = txt10.Text;
-                        linenewitem.TliPosotitaFreeA = Convert.ToDecimal(txt11.Text);
-                        linenewitem.TliPosotitaFreeB = Convert.ToDecimal(txt12.Text);
+                        linenewitem.TliPrice = Convert.ToDecimal(unitprice.Text);
+                        linenewitem.TliPosotitaA = Convert.ToDecimal(unitsA.Text);
+                        linenewitem.TliPosotitaB = Convert.ToDecimal(unitsB.Text);
+                        linenewitem.TliAjia = Convert.ToDecimal(totalprice.Text);
+                        linenewitem.TliEkptosiPerCent = Convert.ToDecimal(discA.Text);
+                        linenewitem.TliEkptosi = Convert.ToDecimal(totalprice.Text) - Convert.ToDecimal(finalprice.Text);
+                        linenewitem.TliEkptosi2 = Convert.ToDecimal(discB.Text);
+                        linenewitem.TliKAjia = Convert.ToDecimal(finalprice.Text);
+                        linenewitem.TliFpa = Math.Round(Convert.ToDecimal(finalprice.Text) * (item.StpVatPerCent / 100), 2);
+                        linenewitem.TliLineRemark = lineremark.Text;
+                        linenewitem.TliPosotitaFreeA = Convert.ToDecimal(qtyfA.Text);
+                        linenewitem.TliPosotitaFreeB = Convert.ToDecimal(qtyfB.Text);
 
                         // The line is written back under its TliAutoNumber, so storage matches the
                         // list copy.
@@ -393,82 +393,82 @@ namespace WinPOS.Views
                     }
                 }
 
-                if (txt8.Text == "")
+                if (unitsA.Text == "")
                 {
                     item.UnitsA = 0;
                 }
                 else
                 {
-                    item.UnitsA = Convert.ToDecimal(txt8.Text);
+                    item.UnitsA = Convert.ToDecimal(unitsA.Text);
                 }
 
-                if (txt9.Text == "")
+                if (unitsB.Text == "")
                 {
                     item.UnitsB = 0;
                 }
                 else
                 {
-                    item.UnitsB = Convert.ToDecimal(txt9.Text);
+                    item.UnitsB = Convert.ToDecimal(unitsB.Text);
                 }
 
                 // The product entry keeps the numeric values. This happens before the boxes are
                 // blanked, so zeros are stored as 0 and not as text.
-                item.UnitPrice = Convert.ToDecimal(txt4.Text);
-                item.UnitsA = Convert.ToDecimal(txt8.Text);
-                item.UnitsB = Convert.ToDecimal(txt9.Text);
-                item.TotalPrice = Convert.ToDecimal(txt15.Text);
-                item.DiscountA = Convert.ToDecimal(txt13.Text);
-                item.DiscountB = Convert.ToDecimal(txt14.Text);
-                item.FinalPrice = Convert.ToDecimal(txt16.Text);
-                item.LineRemark = txt10.Text;
-                item.QtyFreeA = Convert.ToDecimal(txt11.Text);
-                item.QtyFreeB = Convert.ToDecimal(txt12.Text);
+                item.UnitPrice = Convert.ToDecimal(unitprice.Text);
+                item.UnitsA = Convert.ToDecimal(unitsA.Text);
+                item.UnitsB = Convert.ToDecimal(unitsB.Text);
+                item.TotalPrice = Convert.ToDecimal(totalprice.Text);
+                item.DiscountA = Convert.ToDecimal(discA.Text);
+                item.DiscountB = Convert.ToDecimal(discB.Text);
+                item.FinalPrice = Convert.ToDecimal(finalprice.Text);
+                item.LineRemark = lineremark.Text;
+                item.QtyFreeA = Convert.ToDecimal(qtyfA.Text);
+                item.QtyFreeB = Convert.ToDecimal(qtyfB.Text);
 
                 // Zero values are shown as empty boxes. Code that parses these boxes must
                 // therefore treat an empty string as 0, as the start of this method does.
-                if (Convert.ToDecimal(txt4.Text) == 0) 
+                if (Convert.ToDecimal(unitprice.Text) == 0) 
                 {
-                    txt4.Text = "";
+                    unitprice.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt8.Text) == 0) 
+                if (Convert.ToDecimal(unitsA.Text) == 0) 
                 {
-                    txt8.Text = "";
+                    unitsA.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt9.Text) == 0) 
+                if (Convert.ToDecimal(unitsB.Text) == 0) 
                 {
-                    txt9.Text = "";
+                    unitsB.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt11.Text) == 0) 
+                if (Convert.ToDecimal(qtyfA.Text) == 0) 
                 {
-                    txt11.Text = "";
+                    qtyfA.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt12.Text) == 0) 
+                if (Convert.ToDecimal(qtyfB.Text) == 0) 
                 {
-                    txt12.Text = "";
+                    qtyfB.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt13.Text) == 0) 
+                if (Convert.ToDecimal(discA.Text) == 0) 
                 {
-                    txt13.Text = "";
+                    discA.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt14.Text) == 0) 
+                if (Convert.ToDecimal(discB.Text) == 0) 
                 {
-                    txt14.Text = "";
+                    discB.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt15.Text) == 0) 
+                if (Convert.ToDecimal(totalprice.Text) == 0) 
                 {
-                    txt15.Text = "";
+                    totalprice.Text = "";
                 }
 
-                if (Convert.ToDecimal(txt16.Text) == 0) 
+                if (Convert.ToDecimal(finalprice.Text) == 0) 
                 {
-                    txt16.Text = "";
+                    finalprice.Text = "";
                 }
 
                 // Flags that the source data was changed by this tap.

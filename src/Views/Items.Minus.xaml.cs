@@ -230,31 +230,31 @@ namespace WinPOS.Views
                     finalprice.Text = (Math.Round(Convert.ToDecimal(final_calc) - (Convert.ToDecimal(final_calc) * (Convert.ToDecimal(disccB) / 100)), 2)).ToString();
                     change = true;
 
-                    var prder = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
-                    if (prder != null)
+                    var orderline = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
+                    if (orderline != null)
                     {
-                        prder.TliIteCode = item.StpIteCode;
-                        prder.TliPrice = Convert.ToDecimal(unitprice.Text);
-                        prder.TliPosotitaA = Convert.ToDecimal(unitsA.Text);
-                        prder.TliPosotitaB = Convert.ToDecimal(unitsB.Text);
-                        prder.TliAjia = Convert.ToDecimal(totalprice.Text);
-                        prder.TliEkptosiPerCent = Convert.ToDecimal(discA.Text);
+                        orderline.TliIteCode = item.StpIteCode;
+                        orderline.TliPrice = Convert.ToDecimal(unitprice.Text);
+                        orderline.TliPosotitaA = Convert.ToDecimal(unitsA.Text);
+                        orderline.TliPosotitaB = Convert.ToDecimal(unitsB.Text);
+                        orderline.TliAjia = Convert.ToDecimal(totalprice.Text);
+                        orderline.TliEkptosiPerCent = Convert.ToDecimal(discA.Text);
                         // The stored discount is the amount taken off the line, total minus final,
                         // and not a percentage.
-                        prder.TliEkptosi = Convert.ToDecimal(totalprice.Text) - Convert.ToDecimal(finalprice.Text);
-                        prder.TliEkptosi2 = Convert.ToDecimal(discB.Text);
-                        prder.TliKAjia = Convert.ToDecimal(finalprice.Text);
+                        orderline.TliEkptosi = Convert.ToDecimal(totalprice.Text) - Convert.ToDecimal(finalprice.Text);
+                        orderline.TliEkptosi2 = Convert.ToDecimal(discB.Text);
+                        orderline.TliKAjia = Convert.ToDecimal(finalprice.Text);
                         // VAT is worked out on the discounted final price, rounded to 2 places,
                         // e.g. 85.50 at 24% gives 20.52.
-                        prder.TliFpa = (Math.Round(Convert.ToDecimal(finalprice.Text) * (item.StpVatPerCent / 100), 2));
-                        prder.TliLineRemark = lineremark.Text;
-                        prder.TliPosotitaFreeA = Convert.ToDecimal(qtyfA.Text);
-                        prder.TliPosotitaFreeB = Convert.ToDecimal(qtyfB.Text);
+                        orderline.TliFpa = (Math.Round(Convert.ToDecimal(finalprice.Text) * (item.StpVatPerCent / 100), 2));
+                        orderline.TliLineRemark = lineremark.Text;
+                        orderline.TliPosotitaFreeA = Convert.ToDecimal(qtyfA.Text);
+                        orderline.TliPosotitaFreeB = Convert.ToDecimal(qtyfB.Text);
 
                         // Only lines already in the new order are updated here; lowering an item
                         // that is not in the order changes the row fields but creates no order
                         // line.
-                        orderitemsVM.UpdateOrderItem(prder.TliAutoNumber, prder);
+                        orderitemsVM.UpdateOrderItem(orderline.TliAutoNumber, orderline);
                     }
                 }
                 
@@ -356,11 +356,11 @@ namespace WinPOS.Views
 
                     // The order line is dropped from both the in-memory list and the store, so the
                     // totals below no longer count it.
-                    var prd = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
-                    if (prd != null)   
+                    var orderline = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
+                    if (orderline != null)   
                     {
-                        neworderitemsList.Remove(prd);
-                        orderitemsVM.DeleteOrderItem(prd);
+                        neworderitemsList.Remove(orderline);
+                        orderitemsVM.DeleteOrderItem(orderline);
                     }                    
                 }
 

@@ -15,7 +15,7 @@ namespace WinPOS.Views
         /// Keeps x only when every space-separated word of the query occurs in its code
         /// description.
         /// </summary>
-        private bool pf(ASTP x)
+        private bool MatchesAllWords(ASTP x)
         {
             // Query and description are both uppercased, so case does not matter.
             return Query_Text.ToUpper().Split(' ').All(x.IteCodeDescription.ToUpper().Contains);

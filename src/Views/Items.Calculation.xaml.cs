@@ -388,8 +388,8 @@ namespace WinPOS.Views
                         }
                         // Order lines are matched to screen items by item code, so at most one
                         // line per item is expected in neworderitemsList.
-                        var item2 = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
-                        if (item2 == null)
+                        var orderline = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
+                        if (orderline == null)
                         {
                             // A new line is created only when a quantity is positive; editing just
                             // a discount or free quantity on an empty row adds nothing.
@@ -452,25 +452,25 @@ namespace WinPOS.Views
                             // it.
                             if (Convert.ToDecimal(tb_unitsA.Text) == 0 && Convert.ToDecimal(tb_unitsB.Text) == 0)
                             {
-                                neworderitemsList.Remove(item2);
-                                orderitemsVM.DeleteOrderItem(item2);
+                                neworderitemsList.Remove(orderline);
+                                orderitemsVM.DeleteOrderItem(orderline);
                             }
                             else
                             {
-                                item2.TliIteCode = item.StpIteCode;
-                                item2.TliPrice = Convert.ToDecimal(tb_unitprice.Text);
-                                item2.TliPosotitaA = Convert.ToDecimal(tb_unitsA.Text);
-                                item2.TliPosotitaB = Convert.ToDecimal(tb_unitsB.Text);
-                                item2.TliAjia = Convert.ToDecimal(tb_totalprice.Text);
-                                item2.TliEkptosiPerCent = Convert.ToDecimal(tb_discA.Text);
-                                item2.TliEkptosi = Convert.ToDecimal(tb_totalprice.Text) - Convert.ToDecimal(tb_finalprice.Text);
-                                item2.TliEkptosi2 = Convert.ToDecimal(tb_discB.Text);
-                                item2.TliKAjia = Convert.ToDecimal(tb_finalprice.Text);
-                                item2.TliFpa = Math.Round(Convert.ToDecimal(tb_finalprice.Text) * (item.StpVatPerCent / 100), 2);
-                                item2.TliLineRemark = tb_lineremark.Text;
-                                item2.TliPosotitaFreeA = Convert.ToDecimal(tb_qtyfA.Text);
-                                item2.TliPosotitaFreeB = Convert.ToDecimal(tb_qtyfB.Text);
-                                orderitemsVM.UpdateOrderItem(item2.TliAutoNumber, item2);
+                                orderline.TliIteCode = item.StpIteCode;
+                                orderline.TliPrice = Convert.ToDecimal(tb_unitprice.Text);
+                                orderline.TliPosotitaA = Convert.ToDecimal(tb_unitsA.Text);
+                                orderline.TliPosotitaB = Convert.ToDecimal(tb_unitsB.Text);
+                                orderline.TliAjia = Convert.ToDecimal(tb_totalprice.Text);
+                                orderline.TliEkptosiPerCent = Convert.ToDecimal(tb_discA.Text);
+                                orderline.TliEkptosi = Convert.ToDecimal(tb_totalprice.Text) - Convert.ToDecimal(tb_finalprice.Text);
+                                orderline.TliEkptosi2 = Convert.ToDecimal(tb_discB.Text);
+                                orderline.TliKAjia = Convert.ToDecimal(tb_finalprice.Text);
+                                orderline.TliFpa = Math.Round(Convert.ToDecimal(tb_finalprice.Text) * (item.StpVatPerCent / 100), 2);
+                                orderline.TliLineRemark = tb_lineremark.Text;
+                                orderline.TliPosotitaFreeA = Convert.ToDecimal(tb_qtyfA.Text);
+                                orderline.TliPosotitaFreeB = Convert.ToDecimal(tb_qtyfB.Text);
+                                orderitemsVM.UpdateOrderItem(orderline.TliAutoNumber, orderline);
                             }
                         }
 

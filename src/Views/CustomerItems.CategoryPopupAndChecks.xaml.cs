@@ -260,8 +260,8 @@ namespace WinPOS.Views
                 // This finds the first item with the same code, so if codes repeat, each one maps
                 // to the first item that carries that code.
                 var item = itemsList.First(p => p.StpIteCode == listItem.StpIteCode);
-                var d = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
-                if (d == null)
+                var orderline = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
+                if (orderline == null)
                 {//i update only items not already added
                     ATLI newline = new ATLI();
                     newline.ThrAutonumber = MyOrder.ThrAutonumber;
@@ -368,10 +368,10 @@ namespace WinPOS.Views
                 ASTP item = itemsList.First(p => p.StpIteCode == appCode);
                 if (item != null)
                 {
-                    ATLI d = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
+                    ATLI orderline = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
                     // A line is added only when this code has none yet, so a repeated Checked
                     // event makes no duplicate.
-                    if (d == null)
+                    if (orderline == null)
                     {
                         ATLI newline = new ATLI();
                         newline.ThrAutonumber = MyOrder.ThrAutonumber;
@@ -432,13 +432,13 @@ namespace WinPOS.Views
                 ASTP item = itemsList.First(p => p.StpIteCode == appCode);
                 if (item != null)
                 {
-                    ATLI d = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
+                    ATLI orderline = neworderitemsList.FirstOrDefault(n => n.TliIteCode == item.StpIteCode);
                     // A line is removed only when it exists, so unticking an item that never had a
                     // line changes only the colour.
-                    if (d != null)
+                    if (orderline != null)
                     {
-                        neworderitemsList.Remove(d);
-                        orderitemsVM.DeleteOrderItem(d);
+                        neworderitemsList.Remove(orderline);
+                        orderitemsVM.DeleteOrderItem(orderline);
                         itemsVM.UpdateItemSelected(item.StpIteCode, "False");
                     }
                 }
