@@ -207,58 +207,58 @@ namespace WinPOS.Views
             // states must carry those exact names or GoToState finds no state and the layout stays
             // as it was.
             var state = Windows.UI.ViewManagement.ApplicationView.GetForCurrentView().Orientation.ToString();
-            bool flag = false;
-            bool flag1 = false;
-            bool flag2 = false;
-            bool flag3 = false;
-            bool flag4 = false;
+            bool sortpopup = false;
+            bool remarkspopup = false;
+            bool ekdtpopup = false;
+            bool parastpopup = false;
+            bool tropplirpopup = false;
 
             if (this.OrdItemsSortPopup.IsOpen)
             {
                 this.OrdItemsSortPopup.IsOpen = false;
-                flag = true;
+                sortpopup = true;
             }
             if (this.OrdRemarksPopup.IsOpen)
             {
                 this.OrdRemarksPopup.IsOpen = false;
-                flag1 = true;
+                remarkspopup = true;
             }
             if (this.EkDtPopup.IsOpen)
             {
                 this.EkDtPopup.IsOpen = false;
-                flag2 = true;
+                ekdtpopup = true;
             }
             if (this.ParastPopup.IsOpen)
             {
                 this.ParastPopup.IsOpen = false;
-                flag3 = true;
+                parastpopup = true;
             }
             if (this.TropPlirPopup.IsOpen)
             {
                 this.TropPlirPopup.IsOpen = false;
-                flag4 = true;
+                tropplirpopup = true;
             }
             // Each open popup is closed before the visual state change and reopened after it, so a
             // popup open during a resize stays open under the new layout. Only popups that were
             // open before the change are reopened; closed ones stay closed.
             VisualStateManager.GoToState(this, state, false);
-            if (flag == true)
+            if (sortpopup == true)
             {
                 if (!this.OrdItemsSortPopup.IsOpen) this.OrdItemsSortPopup.IsOpen = true;
             }
-            if (flag1 == true)
+            if (remarkspopup == true)
             {
                 if (!this.OrdRemarksPopup.IsOpen) this.OrdRemarksPopup.IsOpen = true;
             }
-            if (flag2 == true)
+            if (ekdtpopup == true)
             {
                 if (!this.EkDtPopup.IsOpen) this.EkDtPopup.IsOpen = true;
             }
-            if (flag3 == true)
+            if (parastpopup == true)
             {
                 if (!this.ParastPopup.IsOpen) this.ParastPopup.IsOpen = true;
             }
-            if (flag4 == true)
+            if (tropplirpopup == true)
             {
                 if (!this.TropPlirPopup.IsOpen) this.TropPlirPopup.IsOpen = true;
             }

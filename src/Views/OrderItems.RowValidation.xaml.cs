@@ -26,7 +26,7 @@ namespace WinPOS.Views
         /// blue text and empties the box. It does nothing while holding is set or while AddItems is
         /// not visible.
         /// </summary>
-        private async void freeQty(object sender, string fieldName)
+        private async void textbox_RowValidation(object sender, string fieldName)
         {
 
             SolidColorBrush gridColorWhite = new SolidColorBrush(Colors.White);

@@ -205,17 +205,17 @@ namespace WinPOS.Views
                             }
 
                         }
-                        // c and d are the two discount percentages, and each defaults to "0".
-                        string c, d;
-                        c = "0";
-                        d = "0";
+                        // disccA and disccB are the two discount percentages, each "0" by default.
+                        string disccA, disccB;
+                        disccA = "0";
+                        disccB = "0";
                         if (discA.Text != "")
                         {
-                            c = discA.Text;
+                            disccA = discA.Text;
                         }
                         if (discB.Text != "")
                         {
-                            d = discB.Text;
+                            disccB = discB.Text;
                         }
                         // Line value is unit A times the unit price, rounded to 2 places. Unit B
                         // does not enter the price.
@@ -223,9 +223,9 @@ namespace WinPOS.Views
                         // The two discounts are applied one after the other, not added together.
                         // For example, 100.00 with discA 10 and discB 5 gives 90.00 and then
                         // 85.50, not 85.00.
-                        var c1 = Convert.ToDecimal(totalprice.Text) - (Convert.ToDecimal(totalprice.Text) * (Convert.ToDecimal(c) / 100));
-                        var d1 = c1.ToString();
-                        finalprice.Text = Math.Round(Convert.ToDecimal(d1) - (Convert.ToDecimal(d1) * (Convert.ToDecimal(d) / 100)), 2).ToString();
+                        var final_calc1 = Convert.ToDecimal(totalprice.Text) - (Convert.ToDecimal(totalprice.Text) * (Convert.ToDecimal(disccA) / 100));
+                        var final_calc = final_calc1.ToString();
+                        finalprice.Text = Math.Round(Convert.ToDecimal(final_calc) - (Convert.ToDecimal(final_calc) * (Convert.ToDecimal(disccB) / 100)), 2).ToString();
 
                         orderitem.TliPrice = Convert.ToDecimal(unitprice.Text);
                         orderitem.TliPosotitaA = Convert.ToDecimal(unitsA.Text);
@@ -475,21 +475,21 @@ namespace WinPOS.Views
                             discB.Text = itemsVM.ResetDiscountB(orderitem.TliIteCode, CustomerInfo.CusCode).ToString();
                         }
                     }
-                    string c, d;
-                    c = "0";
-                    d = "0";
+                    string disccA, disccB;
+                    disccA = "0";
+                    disccB = "0";
                     if (discA.Text != "")
                     {
-                        c = discA.Text;
+                        disccA = discA.Text;
                     }
                     if (discB.Text != "")
                     {
-                        d = discB.Text;
+                        disccB = discB.Text;
                     }
                     totalprice.Text = Math.Round(Convert.ToDecimal(unitsA.Text) * Convert.ToDecimal(unitprice.Text), 2).ToString();
-                    var c1 = Convert.ToDecimal(totalprice.Text) - (Convert.ToDecimal(totalprice.Text) * (Convert.ToDecimal(c) / 100));
-                    var d1 = c1.ToString();
-                    finalprice.Text = Math.Round(Convert.ToDecimal(d1) - (Convert.ToDecimal(d1) * (Convert.ToDecimal(d) / 100)), 2).ToString();
+                    var final_calc1 = Convert.ToDecimal(totalprice.Text) - (Convert.ToDecimal(totalprice.Text) * (Convert.ToDecimal(disccA) / 100));
+                    var final_calc = final_calc1.ToString();
+                    finalprice.Text = Math.Round(Convert.ToDecimal(final_calc) - (Convert.ToDecimal(final_calc) * (Convert.ToDecimal(disccB) / 100)), 2).ToString();
 
                     orderitem.TliPrice = Convert.ToDecimal(unitprice.Text);
                     orderitem.TliPosotitaA = Convert.ToDecimal(unitsA.Text);

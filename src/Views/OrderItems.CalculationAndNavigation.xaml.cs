@@ -73,8 +73,8 @@ namespace WinPOS.Views
                         if (textBox_totalprice.Text == null || textBox_totalprice.Text == "") textBox_totalprice.Text = "0";
                         if (textBox_finalprice.Text == null || textBox_finalprice.Text == "") textBox_finalprice.Text = "0";
 
-                        // Text that is not a number, such as a lone comma, is left to freeQty,
-                        // which warns and clears it.
+                        // Text that is not a number, such as a lone comma, is left to
+                        // textbox_Validation, which warns and clears it.
                         if (!TextBoxValidation.AreNumbers(textBox_unitprice.Text, textBox_unitsA.Text, textBox_unitsB.Text, textBox_qtyfA.Text, textBox_qtyfB.Text,
                             textBox_discA.Text, textBox_discB.Text)) return;
 

@@ -50,7 +50,7 @@ namespace WinPOS.Views
 
             // The button Tag carries the TliAutoNumber of the row to copy. It must be numeric, or
             // Convert.ToInt32 throws.
-            var b = (Windows.UI.Xaml.Controls.Button)sender;
+            var b = (Button)sender;
             int tliAutoNumber = Convert.ToInt32(b.Tag.ToString());
 
             // select the item to be copied
@@ -281,7 +281,7 @@ namespace WinPOS.Views
                         // example, with a threshold of 3, a free amount of 1 and 7 units ordered,
                         // floor(7/3)*1 gives 2 free. A threshold of zero grants nothing and avoids
                         // a division by zero.
-                        if (posFreeA != 0 && posFreeB != null && posANew >= posFreeA) totalFreeA = Math.Floor(posANew / posFreeA) * posFreeB;
+                        if (posFreeA != 0 && posANew >= posFreeA) totalFreeA = Math.Floor(posANew / posFreeA) * posFreeB;
                         // Price and discount pass through InformPriceAndDiscountAttributes
                         // together with their change strings before the value is computed, so any
                         // stored adjustment is applied first.
@@ -296,8 +296,6 @@ namespace WinPOS.Views
                         orderitem.TliPosotitaA = posANew;
                         orderitem.TliPosotitaB = isNaN(posBNew) ? 0 : posBNew;
                         orderitem.TliPosotitaFreeA = totalFreeA;
-                        decimal TliPosotitaFreeA = orderitem.TliPosotitaFreeA;
-                        decimal TliPosotitaFreeB = orderitem.TliPosotitaFreeB;
                         // Update the specified order item
                         orderitemsVM.UpdateOrderItem(orderitem.TliAutoNumber, orderitem);
                         orderitemsVM.UpdateOrderItemGrid(orderitem);
