@@ -97,7 +97,7 @@ namespace WinPOS.ViewModels
                     wpsettingitem.SetValue3c = "";
                 }
 
-                // After the step at line 112, slots 1 and 2 can only still match when both are
+                // After the slot 2 step above, slots 1 and 2 can only still match when both are
                 // empty. In that case slot 3 is cleared, so a lone choice in slot 3 is dropped
                 // rather than moved forward.
                 if (wpsettingitem.SetValue1a == wpsettingitem.SetValue2a)
@@ -161,7 +161,7 @@ namespace WinPOS.ViewModels
                 }
 
                 // All nine columns are written in one statement inside a transaction, so a row
-                // never keeps a mix of old and new slots. The 'Α' default from line 165 only
+                // never keeps a mix of old and new slots. The 'Α' default above only
                 // applies to slots that are filled.
                 db.BeginTransaction();
                 strSql = "Update WPSET Set SetValue1a = ?, SetValue1b = ?, SetValue1c = ?, SetValue2a = ?, SetValue2b = ?, SetValue2c = ?, SetValue3a = ?, " +
