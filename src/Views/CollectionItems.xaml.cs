@@ -54,7 +54,6 @@ namespace WinPOS.Views
         private Grid grid;
         private bool cartflag = false;
         private string cusCode;
-        private string MyStr = string.Empty;
         private string col_mode;
         private int MyTliAutoNumber = 0;
 
